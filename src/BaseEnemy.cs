@@ -113,7 +113,7 @@ public class BaseEnemy : MonoBehaviour
 		idle = 0,
 		hit,
 		dead,
-		count
+		count, fall
 	};
 
 	/// <summary>

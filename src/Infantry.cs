@@ -75,7 +75,7 @@ public class Infantry : BaseEnemy
     {
         base.StartAttack(i_AttackType);
 
-        if (i_AttackType == HeroAttackZone.AttackType.Normal)
+        if (i_AttackType == HeroAttackZone.AttackType.Melee)
         {
             Singleton<FxManager>.Instance.ShowFX(FxManager.FxType.fxSlash, m_WeaponTransform, Vector3.zero, false, 0f, "fxSlashUp");
             MeleeAttack();

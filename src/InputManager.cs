@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using StateMachineSystem;
 
 public class InputManager : Singleton<InputManager> {
 	
@@ -234,7 +233,7 @@ public class InputManager : Singleton<InputManager> {
 		}
 	}
 	
-	public 	void OnDragEnd (PointerEventData i_EventData)
+	public 	void OnDragEnd (PointerEventData i_EventData = null)
 	{
 		if (i_EventData == null || i_EventData.button == PointerEventData.InputButton.Left) 
 		{

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using RenneVan;
 using DaltaZo;
-using KnightRun_Tracking;
 
 /// <summary>
 /// Main-level ground: picks each piece from the current difficulty tier, skips locked pieces, and

@@ -87,7 +87,7 @@ public class Sergeant : BaseEnemy
         
         base.StartAttack(i_AttackType);
 
-        if (i_AttackType == HeroAttackZone.AttackType.Normal)
+        if (i_AttackType == HeroAttackZone.AttackType.Melee)
         {
             Singleton<FxManager>.Instance.ShowFX(FxManager.FxType.fxEnemySpear, m_WeaponTransform, Vector3.zero, false, 0f, string.Empty);
             MeleeAttack();
@@ -98,7 +98,7 @@ public class Sergeant : BaseEnemy
     {
         // && binds tighter than ||, so the combo-step test applies only to Normal hits. Only
         // super, ranged and third-step normal hits get through. Everything else is blocked.
-        if (type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Normal && comboStep > 2)
+        if (type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Melee && comboStep > 2)
         {
             // This counts for any accepted hit type with a combo step above 2, not only Normal.
             if (comboStep > 2)

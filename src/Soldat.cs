@@ -39,7 +39,7 @@ public class Soldat : BaseEnemy
 
         base.StartAttack(i_AttackType);
 
-        if (i_AttackType == HeroAttackZone.AttackType.Normal)
+        if (i_AttackType == HeroAttackZone.AttackType.Melee)
         {
             Singleton<FxManager>.Instance.ShowFX(FxManager.FxType.fxEnemySpear, m_WeaponTransform, Vector3.zero, false, 0f, string.Empty);
             MeleeAttack();
@@ -50,7 +50,7 @@ public class Soldat : BaseEnemy
     {
         // && binds tighter than ||, so only Normal hits need combo step 3 or higher. Drop, super
         // and ranged hits always pass.
-        if (type == HeroAttackZone.AttackType.Drop || type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Normal && comboStep > 2)
+        if (type == HeroAttackZone.AttackType.Drop || type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Melee && comboStep > 2)
         {
             if (comboStep > 2)
             {

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CreditsScroller : MonoBehaviour
+{
+	public bool IsPaused { get; set; }
+}

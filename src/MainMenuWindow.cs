@@ -1,0 +1,7 @@
+using TMPro;
+using DaltaZo;
+
+public class MainMenuWindow : Window
+{
+	public TextMeshProUGUI m_FacebookLabel;
+}

@@ -1,0 +1,5 @@
+using DaltaZo;
+
+public class StartLevelPopup : Window
+{
+}

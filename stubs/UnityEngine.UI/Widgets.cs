@@ -1,0 +1,44 @@
+// Stand-in for Unity's UnityEngine.UI widgets Image, Text, Slider, Scrollbar (engine absent here): they keep their values.
+namespace UnityEngine.UI
+{
+    public class Image : MonoBehaviour
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+
+        // Sprites carry no pixel size here, so the rect keeps its size.
+        public void SetNativeSize()
+        {
+        }
+    }
+
+    public class Text : MonoBehaviour
+    {
+        public string text { get; set; } = string.Empty;
+    }
+
+    public class Slider : MonoBehaviour
+    {
+        float m_Value;
+
+        public float minValue { get; set; } = 0f;
+        public float maxValue { get; set; } = 1f;
+
+        public float value
+        {
+            get { return m_Value; }
+            set { m_Value = Mathf.Clamp(value, minValue, maxValue); }
+        }
+    }
+
+    public class Scrollbar : MonoBehaviour
+    {
+        float m_Value;
+
+        public float value
+        {
+            get { return m_Value; }
+            set { m_Value = Mathf.Clamp01(value); }
+        }
+    }
+}
