@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine.Application and AsyncOperation (engine absent here).
+using System;
 using System.IO;
 
 namespace UnityEngine
@@ -12,14 +13,14 @@ namespace UnityEngine
 			get { return true; }
 		}
 
-		// A folder the host may set; by default one under the temp dir, created on first use.
+		// A folder the host may set; by default one per process under the temp dir, created on first use.
 		public static string persistentDataPath
 		{
 			get
 			{
 				if (s_PersistentDataPath == null)
 				{
-					s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "GamePersistentData");
+					s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "GamePersistentData-" + Environment.ProcessId);
 				}
 				Directory.CreateDirectory(s_PersistentDataPath);
 				return s_PersistentDataPath;

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component and UnityEngine.Behaviour (engine absent here).
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -30,19 +28,9 @@ namespace UnityEngine
 			set { m_GameObject.tag = value; }
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return m_GameObject.GetComponent(type);
-		}
-
 		public T GetComponent<T>()
 		{
 			return m_GameObject.GetComponent<T>();
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return m_GameObject.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -87,11 +75,6 @@ namespace UnityEngine
 					EngineHost.EnabledChanged(this);
 				}
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_Enabled && !m_Destroyed && m_GameObject.activeInHierarchy; }
 		}
 	}
 }

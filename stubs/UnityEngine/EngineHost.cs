@@ -231,7 +231,9 @@ namespace UnityEngine
 		public static void LogException(Exception e)
 		{
 			ExceptionCount++;
-			Console.WriteLine(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
+			string trace = string.Join(Environment.NewLine, Array.FindAll((e.StackTrace ?? "").Split(Environment.NewLine),
+				line => !line.Contains(" System.Reflection.") && !line.Contains(" UnityEngine.EngineHost.CallMethod")));
+			Console.WriteLine(e.GetType().Name + ": " + e.Message + Environment.NewLine + trace);
 		}
 
 		public static void RegisterScene(string name, Action builder)

@@ -121,18 +121,6 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in m_Components)
-			{
-				if (type.IsInstanceOfType(c) && !c.m_Destroyed)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T GetComponent<T>()
 		{
 			foreach (Component c in m_Components)
@@ -143,13 +131,6 @@ namespace UnityEngine
 				}
 			}
 			return default(T);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			Collect(list, false, true);
-			return list.ToArray();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -164,12 +145,12 @@ namespace UnityEngine
 			List<T> list = new List<T>();
 			if (includeInactive || activeInHierarchy)
 			{
-				Collect(list, includeInactive, false);
+				Collect(list, includeInactive);
 			}
 			return list.ToArray();
 		}
 
-		void Collect<T>(List<T> list, bool includeInactive, bool selfOnly)
+		void Collect<T>(List<T> list, bool includeInactive)
 		{
 			foreach (Component c in m_Components)
 			{
@@ -178,15 +159,11 @@ namespace UnityEngine
 					list.Add((T)(object)c);
 				}
 			}
-			if (selfOnly)
-			{
-				return;
-			}
 			foreach (Transform child in m_Transform.m_Children)
 			{
 				if (includeInactive || child.m_GameObject.m_ActiveSelf)
 				{
-					child.m_GameObject.Collect(list, includeInactive, false);
+					child.m_GameObject.Collect(list, includeInactive);
 				}
 			}
 		}

@@ -115,11 +115,6 @@ namespace UnityEngine
 			}
 			m_Invokes.RemoveAll(inv => inv.m_Cancelled);
 		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return m_Invokes.Exists(inv => inv.m_Method == methodName);
-		}
 	}
 
 	internal sealed class Invocation

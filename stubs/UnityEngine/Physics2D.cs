@@ -155,11 +155,6 @@ namespace UnityEngine
 		public Vector2 normal { get; private set; }
 		public float distance { get; private set; }
 
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
-
 		public static implicit operator bool(RaycastHit2D hit)
 		{
 			return hit.collider != null;
@@ -179,10 +174,10 @@ namespace UnityEngine
 
 		sealed class Contact
 		{
-			internal Collider2D a;
-			internal Collider2D b;
-			internal Vector2 normal;
-			internal Vector2 point;
+			internal Collider2D m_A;
+			internal Collider2D m_B;
+			internal Vector2 m_Normal;
+			internal Vector2 m_Point;
 		}
 
 		static bool IsLive(Collider2D c, int layerMask)
@@ -277,37 +272,37 @@ namespace UnityEngine
 		// Live colliders of a step with their boxes, sorted by left edge so a query scans only those near in x.
 		sealed class Step
 		{
-			internal List<Collider2D> live = new List<Collider2D>();
-			internal List<Rigidbody2D> owners = new List<Rigidbody2D>();
-			internal Vector2[] mins, maxs;
-			internal bool[] shaped;
-			internal int[] order;
-			internal float[] keys;
-			internal float maxWidth;
+			internal List<Collider2D> m_Live = new List<Collider2D>();
+			internal List<Rigidbody2D> m_Owners = new List<Rigidbody2D>();
+			internal Vector2[] m_Mins, m_Maxs;
+			internal bool[] m_Shaped;
+			internal int[] m_Order;
+			internal float[] m_Keys;
+			internal float m_MaxWidth;
 
 			internal void Boxes()
 			{
-				int n = live.Count;
-				order = new int[n];
-				keys = new float[n];
-				maxWidth = 0f;
+				int n = m_Live.Count;
+				m_Order = new int[n];
+				m_Keys = new float[n];
+				m_MaxWidth = 0f;
 				for (int i = 0; i < n; i++)
 				{
-					shaped[i] = live[i].GetBox(float.NegativeInfinity, float.PositiveInfinity, out mins[i], out maxs[i]);
-					order[i] = i;
-					keys[i] = shaped[i] ? mins[i].x : float.PositiveInfinity;
-					if (shaped[i])
+					m_Shaped[i] = m_Live[i].GetBox(float.NegativeInfinity, float.PositiveInfinity, out m_Mins[i], out m_Maxs[i]);
+					m_Order[i] = i;
+					m_Keys[i] = m_Shaped[i] ? m_Mins[i].x : float.PositiveInfinity;
+					if (m_Shaped[i])
 					{
-						maxWidth = Math.Max(maxWidth, maxs[i].x - mins[i].x);
+						m_MaxWidth = Math.Max(m_MaxWidth, m_Maxs[i].x - m_Mins[i].x);
 					}
 				}
-				Array.Sort(keys, order);
+				Array.Sort(m_Keys, m_Order);
 			}
 
-			// Indices (into order) of the colliders whose x-range may touch [lo, hi].
+			// The first sorted index whose collider may reach x = lo (scan on while m_Keys[k] <= the range end).
 			internal int First(float lo)
 			{
-				int k = Array.BinarySearch(keys, lo - maxWidth - 2f * Touch);
+				int k = Array.BinarySearch(m_Keys, lo - m_MaxWidth - 2f * Touch);
 				return k < 0 ? ~k : k;
 			}
 		}
@@ -320,14 +315,14 @@ namespace UnityEngine
 			{
 				if (IsLive(c, -1))
 				{
-					st.live.Add(c);
-					st.owners.Add(c.attachedRigidbody);
+					st.m_Live.Add(c);
+					st.m_Owners.Add(c.attachedRigidbody);
 				}
 			}
-			int n = st.live.Count;
-			st.mins = new Vector2[n];
-			st.maxs = new Vector2[n];
-			st.shaped = new bool[n];
+			int n = st.m_Live.Count;
+			st.m_Mins = new Vector2[n];
+			st.m_Maxs = new Vector2[n];
+			st.m_Shaped = new bool[n];
 			st.Boxes();
 			foreach (Rigidbody2D body in EngineHost.s_Bodies)
 			{
@@ -341,26 +336,26 @@ namespace UnityEngine
 			List<KeyValuePair<string, Contact>> messages = new List<KeyValuePair<string, Contact>>();
 			for (int i = 0; i < n; i++)
 			{
-				Rigidbody2D bi = st.owners[i];
-				if ((object)bi == null || !st.shaped[i])
+				Rigidbody2D bi = st.m_Owners[i];
+				if ((object)bi == null || !st.m_Shaped[i])
 				{
 					continue;
 				}
-				for (int k = st.First(st.mins[i].x); k < n && st.keys[k] <= st.maxs[i].x + Touch; k++)
+				for (int k = st.First(st.m_Mins[i].x); k < n && st.m_Keys[k] <= st.m_Maxs[i].x + Touch; k++)
 				{
-					int j = st.order[k];
-					Rigidbody2D bj = st.owners[j];
+					int j = st.m_Order[k];
+					Rigidbody2D bj = st.m_Owners[j];
 					if (j == i || ((object)bj != null && j < i) || (object)bj == (object)bi)
 					{
 						continue;
 					}
-					Collider2D a = st.live[i], b = st.live[j];
+					Collider2D a = st.m_Live[i], b = st.m_Live[j];
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && bi.isKinematic && ((object)bj == null || bj.isKinematic))
 					{
 						continue;
 					}
-					Vector2 amin = st.mins[i], amax = st.maxs[i], bmin = st.mins[j], bmax = st.maxs[j];
+					Vector2 amin = st.m_Mins[i], amax = st.m_Maxs[i], bmin = st.m_Mins[j], bmax = st.m_Maxs[j];
 					if (a.ShapedTop)
 					{
 						a.GetBox(bmin.x, bmax.x, out amin, out amax);
@@ -377,11 +372,11 @@ namespace UnityEngine
 						continue;
 					}
 					Contact ct = new Contact();
-					ct.a = a;
-					ct.b = b;
+					ct.m_A = a;
+					ct.m_B = b;
 					float ay = (amin.y + amax.y) - (bmin.y + bmax.y), ax = (amin.x + amax.x) - (bmin.x + bmax.x);
-					ct.normal = oy <= ox ? new Vector2(0f, ay >= 0f ? 1f : -1f) : new Vector2(ax >= 0f ? 1f : -1f, 0f);
-					ct.point = new Vector2((Math.Max(amin.x, bmin.x) + Math.Min(amax.x, bmax.x)) * 0.5f, (Math.Max(amin.y, bmin.y) + Math.Min(amax.y, bmax.y)) * 0.5f);
+					ct.m_Normal = oy <= ox ? new Vector2(0f, ay >= 0f ? 1f : -1f) : new Vector2(ax >= 0f ? 1f : -1f, 0f);
+					ct.m_Point = new Vector2((Math.Max(amin.x, bmin.x) + Math.Min(amax.x, bmax.x)) * 0.5f, (Math.Max(amin.y, bmin.y) + Math.Min(amax.y, bmax.y)) * 0.5f);
 					(int, int, bool) key = Key(a, b, trigger);
 					now[key] = ct;
 					bool known = s_Contacts.ContainsKey(key);
@@ -417,12 +412,12 @@ namespace UnityEngine
 			bool trigger = message.StartsWith("OnTrigger");
 			for (int side = 0; side < 2; side++)
 			{
-				Collider2D self = side == 0 ? ct.a : ct.b, other = side == 0 ? ct.b : ct.a;
+				Collider2D self = side == 0 ? ct.m_A : ct.m_B, other = side == 0 ? ct.m_B : ct.m_A;
 				object arg = other;
 				if (!trigger)
 				{
-					Vector2 normal = side == 0 ? ct.normal : -ct.normal;
-					arg = new Collision2D(other, self, new ContactPoint2D[] { new ContactPoint2D(ct.point, normal) });
+					Vector2 normal = side == 0 ? ct.m_Normal : -ct.m_Normal;
+					arg = new Collision2D(other, self, new ContactPoint2D[] { new ContactPoint2D(ct.m_Point, normal) });
 				}
 				GameObject go = self.m_GameObject;
 				Rigidbody2D body = self.attachedRigidbody;
@@ -456,22 +451,22 @@ namespace UnityEngine
 			}
 			Vector2 delta = v * dt;
 			float lift = float.NegativeInfinity;
-			for (int i = 0; i < st.live.Count && v.y < 0f; i++)
+			for (int i = 0; i < st.m_Live.Count && v.y < 0f; i++)
 			{
-				if ((object)st.owners[i] != (object)body || st.live[i].isTrigger || !st.shaped[i])
+				if ((object)st.m_Owners[i] != (object)body || st.m_Live[i].isTrigger || !st.m_Shaped[i])
 				{
 					continue;
 				}
-				Vector2 min = st.mins[i], max = st.maxs[i], nmin = min + delta, nmax = max + delta;
-				for (int k = st.First(Math.Min(min.x, nmin.x)); k < st.live.Count && st.keys[k] <= Math.Max(max.x, nmax.x); k++)
+				Vector2 min = st.m_Mins[i], max = st.m_Maxs[i], nmin = min + delta, nmax = max + delta;
+				for (int k = st.First(Math.Min(min.x, nmin.x)); k < st.m_Live.Count && st.m_Keys[k] <= Math.Max(max.x, nmax.x); k++)
 				{
-					int j = st.order[k];
-					Collider2D other = st.live[j];
-					if ((object)st.owners[j] == (object)body || other.isTrigger)
+					int j = st.m_Order[k];
+					Collider2D other = st.m_Live[j];
+					if ((object)st.m_Owners[j] == (object)body || other.isTrigger)
 					{
 						continue;
 					}
-					Vector2 omin = st.mins[j], omax = st.maxs[j], pmax = st.maxs[j];
+					Vector2 omin = st.m_Mins[j], omax = st.m_Maxs[j], pmax = st.m_Maxs[j];
 					if (other.ShapedTop)
 					{
 						other.GetBox(min.x, max.x, out omin, out pmax);

@@ -10,7 +10,7 @@ namespace UnityEngine
 		static Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 
 		// Text comes from <assembly dir>/Resources/<path>.<any extension>; other asset types are a blank
-		// placeholder of the asked type named after the path. A missing text gives null.
+		// placeholder of the asked type named after the path. A missing text or prefab gives null.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string key = systemTypeInstance.FullName + ":" + path;
@@ -33,6 +33,10 @@ namespace UnityEngine
 			}
 			if (asset == null)
 			{
+				if (systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance))
+				{
+					return null;
+				}
 				asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
 			}
 			asset.name = Path.GetFileName(path);

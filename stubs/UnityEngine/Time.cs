@@ -26,11 +26,6 @@ namespace UnityEngine
 			get { return s_InFixed ? s_FixedDeltaTime : s_DeltaTime; }
 		}
 
-		public static float fixedTime
-		{
-			get { return (float)s_FixedTime; }
-		}
-
 		public static float unscaledTime
 		{
 			get { return (float)s_UnscaledTime; }

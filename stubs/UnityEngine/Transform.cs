@@ -65,16 +65,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.right; }
 		}
 
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-		}
-
 		public Vector3 TransformPoint(Vector3 position)
 		{
 			Vector3 p = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, position);
@@ -145,7 +135,7 @@ namespace UnityEngine
 			m_LocalPosition = source.m_LocalPosition;
 			m_LocalRotation = source.m_LocalRotation;
 			m_LocalScale = source.m_LocalScale;
-			if (this is RectTransform)
+			if (this is RectTransform && source is RectTransform)
 			{
 				((RectTransform)this).sizeDelta = ((RectTransform)source).sizeDelta;
 			}
