@@ -1,3 +1,7 @@
+/// <summary>
+/// Device-wide settings. m_DeviceLevel ranks the device; LowEndDestroy drops what a weaker device
+/// should not carry.
+/// </summary>
 public class ApplicationManager : Singleton<ApplicationManager>
 {
 	/// <summary>
@@ -11,4 +15,10 @@ public class ApplicationManager : Singleton<ApplicationManager>
 	};
 
 	public DeviceLevel m_DeviceLevel = DeviceLevel.Normal;
+
+	public override void Awake()
+	{
+		m_DontDestroyOnLoad = true;
+		base.Awake();
+	}
 }

@@ -1,10 +1,56 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 /// <summary>
-/// Per-plugin settings of the platform, read as strings by plugin and key.
+/// Per-plugin settings of the platform, read as strings by plugin and key from the text asset
+/// "PluginPlatformData" (one "Plugin.Key=Value" a line; lines starting with # are comments).
 /// </summary>
 public class PluginPlatformData : Singleton<PluginPlatformData>
 {
+	private Dictionary<string, string> m_Data = null;
+
+	public override void Awake()
+	{
+		m_DontDestroyOnLoad = true;
+		base.Awake();
+	}
+
+	/// <summary>
+	/// The value, or null when the plugin has no such key.
+	/// </summary>
 	public string GetData(string i_Plugin, string i_Key)
 	{
-		return null;
+		string value;
+		return Data.TryGetValue(i_Plugin + "." + i_Key, out value) ? value : null;
+	}
+
+	/// <summary>
+	/// Replaces a value for this run (the host points the settings at its own services).
+	/// </summary>
+	public void SetData(string i_Plugin, string i_Key, string i_Value)
+	{
+		Data[i_Plugin + "." + i_Key] = i_Value;
+	}
+
+	private Dictionary<string, string> Data
+	{
+		get
+		{
+			if (m_Data == null)
+			{
+				m_Data = new Dictionary<string, string>();
+				TextAsset file = Resources.Load<TextAsset>("PluginPlatformData");
+				foreach (string raw in file.text.Split('\n'))
+				{
+					string line = raw.Trim();
+					int eq = line.IndexOf('=');
+					if (eq > 0 && !line.StartsWith("#"))
+					{
+						m_Data[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+					}
+				}
+			}
+			return m_Data;
+		}
 	}
 }

@@ -31,10 +31,19 @@ namespace Facebook.Unity
         // Host only: the account that logs in.
         public static string UserId = "100000000000001";
 
+        // Host only: what each successful FeedShare posted, in order.
+        public struct Post
+        {
+            public string toId, linkDescription;
+        }
+
+        public static readonly List<Post> Posts = new List<Post>();
+
         // Host only: back to a fresh, uninitialised service.
         public static void Reset()
         {
             AppId = null;
+            Posts.Clear();
             IsInitialized = false;
             AccessToken.CurrentAccessToken = null;
         }
@@ -97,6 +106,10 @@ namespace Facebook.Unity
         {
             string error = Refusal(false);
             string raw = error == null ? "{\"post_id\":\"" + (toId ?? UserId) + "_" + s_NextId++ + "\"}" : string.Empty;
+            if (error == null)
+            {
+                Posts.Add(new Post { toId = toId, linkDescription = linkDescription });
+            }
             Answer(callback, new FBResult(error, raw));
         }
 

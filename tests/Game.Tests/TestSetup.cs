@@ -13,6 +13,10 @@ namespace Game.Tests
         protected EngineTest()
         {
             EngineHost.Reset();
+            // The loading window's statics outlive a scene, as in Unity: a test starts with none pending.
+            LoadingWindow.m_AsyncOperation = null;
+            LoadingWindow.m_NextScene = DaltaZo.SceneID.ID.None;
+            LoadingWindow.m_NextWindow = DaltaZo.WindowID.ID.None;
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Application.persistentDataPath);
         }

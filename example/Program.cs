@@ -1,0 +1,346 @@
+// The start: loads the Gameplay scene on the stand-in engine and plays the engine's and the player's part of a run,
+// printing one line per game second and each notable event. Exits 1 on any exception the engine counted.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using DaltaZo;
+
+public static class Program
+{
+	const int MaxFrames = 60 * 240;
+
+	static int s_Kills, s_Fought, s_Chests, s_Hits, s_Deaths, s_Shots, s_Supers;
+	static bool s_Paused, s_Revived, s_Restarted, s_GiveUp, s_Done;
+	static float s_LastTap = -1f, s_Since, s_RestartTime = -1f;
+	static int s_Second = -1, s_LastArrows;
+	static float s_LastHealth;
+	static string s_LastState = "";
+	static HashSet<BaseEnemy> s_Dead = new HashSet<BaseEnemy>();
+	static HashSet<Chest> s_Opened = new HashSet<Chest>();
+	static HashSet<BaseEnemy> s_ShotAt = new HashSet<BaseEnemy>();
+	static Window s_Popup, s_Challenge;
+	static GameplayManager s_Gameplay;
+	static FieldInfo s_StateField = typeof(Hero).GetField("m_StateMachine", BindingFlags.Instance | BindingFlags.NonPublic);
+
+	static int Main()
+	{
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-example-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Application.persistentDataPath);
+		UnityEngine.Random.InitState(7);
+		Host.Reset();
+		Host.OnEvent = (target, method) =>
+		{
+			if (method == "RateThisAppResult")
+			{
+				Print("rate this app: declined");
+			}
+		};
+		GameplayScene.Load();
+
+		// The player's save: gold earned earlier, spent in the shop on the bow and the urumi.
+		ProgressionManager.Instance.GoldCoin += 1500;
+		bool bow = PowerupManager.Instance.Buy(ShopManager.ShopItemType.Bow);
+		bool urumi = PowerupManager.Instance.Buy(ShopManager.ShopItemType.Urumi);
+		Print("save: bow " + (bow ? "owned" : "not owned") + ", urumi " + (urumi ? "owned" : "not owned"));
+
+		for (int frame = 0; frame < MaxFrames && !s_Done; frame++)
+		{
+			Host.Step();
+			Report();
+			Play();
+		}
+		Directory.Delete(Application.persistentDataPath, true);
+		Print(string.Format("run over: {0} kills, {1} chests, {2} hits, {3} deaths, {4} arrows shot, {5} super attacks, revived {6}, restarted {7}; {8} exceptions",
+			s_Kills, s_Chests, s_Hits, s_Deaths, s_Shots, s_Supers, s_Revived, s_Restarted, EngineHost.ExceptionCount));
+		if (EngineHost.ExceptionCount > 0)
+		{
+			return 1;
+		}
+		if (!s_Done)
+		{
+			Print("the run did not reach its end");
+			return 2;
+		}
+		return 0;
+	}
+
+	static void Print(string line)
+	{
+		Console.WriteLine(string.Format("[{0,6:F2}s] {1}", Time.time, line));
+	}
+
+	static Window Open(WindowID.ID id)
+	{
+		return WindowsManager.IsDestroyed() ? null : WindowsManager.Instance.GetWindow(id);
+	}
+
+	static string HeroState()
+	{
+		DRAVATRO_StateMachine.StateMachine sm = (DRAVATRO_StateMachine.StateMachine)s_StateField.GetValue(Hero.Instance);
+		return ((Hero.HeroState)sm.CurrentState).ToString();
+	}
+
+	// One line per game second, and the events seen since the last frame.
+	static void Report()
+	{
+		// Between scenes (the loading window) the game's singletons are not asked for: that would make new ones.
+		if (GameplayManager.Instance == null || HUDWindow.Instance == null)
+		{
+			return;
+		}
+		Hero hero = Hero.Instance;
+		if (s_Gameplay != GameplayManager.Instance)
+		{
+			s_Gameplay = GameplayManager.Instance;
+			s_LastArrows = s_Gameplay.m_ArrowAmount;
+			s_LastHealth = 0f;
+		}
+		string state = HeroState();
+		if (state != s_LastState)
+		{
+			if (state == "SuperAttack" || state == "FlyingSuperAttack")
+			{
+				s_Supers++;
+				Print("super attack");
+			}
+			if (state == "Dead")
+			{
+				s_Deaths++;
+				Print(Physics2D.Raycast(hero._transform.position, Vector2.down, 20f, 1 << Hero.m_LAYER_DEATHPIT).collider != null ? "death: fell into a pit" : "death: health at 0");
+			}
+			s_LastState = state;
+		}
+		if ((int)Time.time != s_Second)
+		{
+			s_Second = (int)Time.time;
+			List<string> windows = new List<string>();
+			foreach (WindowID.ID id in Enum.GetValues(typeof(WindowID.ID)))
+			{
+				if (Open(id) != null)
+				{
+					windows.Add(id.ToString());
+				}
+			}
+			Vector3 p = hero._transform.position;
+			Print(string.Format("{0,-11} x {1,5:F1} y {2,5:F1}  health {3,3}  arrows {4,2}  score {5,5} {6} combo {7}  platforms {8}  enemies {9}  windows {10}",
+				state, p.x, p.y, hero.CurrentPlayerHealth, GameplayManager.Instance.m_ArrowAmount, ScoreManager.Instance.CurrentScore,
+				HUDWindow.Instance.m_ComboScore.text, hero.ComboStep, LevelManager.Instance.m_PlatformList.Count,
+				EnemyManager.Instance.EnemiesList.Count, string.Join(",", windows)));
+		}
+		Window challenge = Open(WindowID.ID.ChallengeCompletePopup);
+		if (challenge != s_Challenge && (s_Challenge = challenge) != null)
+		{
+			Print("challenge complete: " + ChallengeManager.Instance.CurrentChallengeDescription);
+		}
+		foreach (BaseEnemy enemy in UnityEngine.Object.FindObjectsOfType<BaseEnemy>())
+		{
+			if (!enemy.IsDead)
+			{
+				s_Dead.Remove(enemy);
+			}
+			else if (s_Dead.Add(enemy))
+			{
+				s_Kills++;
+				s_Fought++;
+				Print("kill: " + enemy.m_Type + " (score " + ScoreManager.Instance.CurrentScore + ", super meter " + SuperAttackManager.Instance.SuperAttackMeterPercent.ToString("P0") + ")");
+			}
+		}
+		foreach (Chest chest in UnityEngine.Object.FindObjectsOfType<Chest>())
+		{
+			if (!chest.GetComponent<BoxCollider2D>().enabled && s_Opened.Add(chest))
+			{
+				s_Chests++;
+				Print("chest: " + chest.m_ChestInfo.m_Amount + " " + chest.m_ChestInfo.m_Type);
+			}
+		}
+		if (hero.CurrentPlayerHealth < s_LastHealth && !hero.IsDead)
+		{
+			s_Hits++;
+			Print("hit: health " + hero.CurrentPlayerHealth);
+		}
+		s_LastHealth = hero.CurrentPlayerHealth;
+		int arrows = GameplayManager.Instance.m_ArrowAmount;
+		if (arrows < s_LastArrows)
+		{
+			s_Shots++;
+			Print("arrow shot, " + arrows + " left");
+		}
+		s_LastArrows = arrows;
+	}
+
+	// The player: presses the popups' buttons, pauses once, fights, then stops playing until the hero dies.
+	static void Play()
+	{
+		if (GameplayManager.Instance == null)
+		{
+			return;
+		}
+		Hero hero = Hero.Instance;
+		Window popup = Open(WindowID.ID.StartLevelPopup) ?? Open(WindowID.ID.TutorialPopup) ?? Open(WindowID.ID.PausePopup) ?? Open(WindowID.ID.ResultPopup);
+		if (popup != s_Popup)
+		{
+			s_Popup = popup;
+			s_Since = Time.unscaledTime;
+			if (popup != null)
+			{
+				Print("popup: " + popup.GetType().Name + (popup is TutorialPopup ? " \"" + ((TutorialPopup)popup).m_Text.text + "\"" : ""));
+			}
+		}
+		if (popup != null)
+		{
+			if (Time.unscaledTime - s_Since >= 1f)
+			{
+				Press(popup);
+			}
+			return;
+		}
+		if (GameplayManager.Instance.IsPause || hero.IsDead || !hero.m_RoaredDone)
+		{
+			return;
+		}
+		if (s_Restarted)
+		{
+			if (s_RestartTime < 0f)
+			{
+				s_RestartTime = Time.time;
+			}
+			s_Done = Time.time - s_RestartTime > 6f;
+		}
+		if (!s_Paused && Time.time > 16f)
+		{
+			s_Paused = true;
+			Print("application paused and resumed");
+			EngineHost.ApplicationPause(true);
+			EngineHost.ApplicationFocus(false);
+			Host.Step(10);
+			EngineHost.ApplicationPause(false);
+			EngineHost.ApplicationFocus(true);
+			return;
+		}
+		if (!s_GiveUp && s_Fought >= 4 && s_Chests >= 1 && (s_Shots >= 1 || !PowerupManager.Instance.IsBowActive) && (s_Supers >= 1 || !PowerupManager.Instance.IsUrumiActive))
+		{
+			s_GiveUp = true;
+			Print("the player stops playing");
+		}
+		if (!s_GiveUp)
+		{
+			Fight(hero);
+		}
+	}
+
+	static void Press(Window popup)
+	{
+		if (popup is StartLevelPopup)
+		{
+			Print("start pressed");
+			((StartLevelPopup)popup).OnClick_Start();
+		}
+		else if (popup is TutorialPopup)
+		{
+			Print("tap to go on");
+			Host.Tap();
+		}
+		else if (popup is ResultPopup)
+		{
+			ResultPopup result = (ResultPopup)popup;
+			Print("result: score " + result.m_Score.text + ", best " + result.m_Highscore.text);
+			if (!s_Revived)
+			{
+				s_Revived = true;
+				s_GiveUp = false;
+				s_Fought = 2;
+				Print("revive");
+				result.OnClick_Revive();
+			}
+			else
+			{
+				s_Restarted = true;
+				Print("restart");
+				result.OnClick_Retry();
+			}
+		}
+		else
+		{
+			Print("resume pressed");
+			((PausePopup)popup).OnClick_Resume();
+		}
+	}
+
+	static void Fight(Hero hero)
+	{
+		Vector3 p = hero._transform.position;
+		if (hero.IsGround && PitAhead(p))
+		{
+			Print("jump over a pit");
+			Host.SwipeUp();
+			return;
+		}
+		if (SuperAttackManager.Instance.SuperAttackMeterPercent == 1f && hero.IsGround && !SlowMoManager.Instance.IsActive && Visible() > 0)
+		{
+			Host.SwipeRight();
+			return;
+		}
+		BaseEnemy target = null;
+		foreach (BaseEnemy enemy in EnemyManager.Instance.EnemiesList)
+		{
+			float d = enemy.transform.position.x - p.x;
+			if (!enemy.IsDead && d > -0.5f && d < 12f && (target == null || d < target.transform.position.x - p.x))
+			{
+				target = enemy;
+			}
+		}
+		if (target == null)
+		{
+			return;
+		}
+		float dx = target.transform.position.x - p.x;
+		bool ranged = PowerupManager.Instance.IsBowActive && GameplayManager.Instance.m_ArrowAmount > 0 && hero.IsGround;
+		if (target.m_Type == BaseEnemy.Type.Soldat)
+		{
+			if (hero.IsGround && dx > 3.2f && dx < 4.6f)
+			{
+				Host.SwipeUp();
+			}
+			else if (!hero.IsGround && Mathf.Abs(dx) < 1.2f)
+			{
+				Tap();
+			}
+		}
+		else if ((target.m_Type == BaseEnemy.Type.Sergeant || target.m_Type == BaseEnemy.Type.Tower) && ranged && dx > 5f && dx < 10f && s_ShotAt.Add(target))
+		{
+			Print("aim at the " + target.m_Type);
+			Host.Drag(new Vector2(900f, 360f), new Vector2(680f, 340f), 10);
+		}
+		else if (dx < 2.6f)
+		{
+			Tap();
+		}
+	}
+
+	static void Tap()
+	{
+		if (Time.time - s_LastTap >= 0.3f || Time.time < s_LastTap)
+		{
+			s_LastTap = Time.time;
+			Host.Tap();
+		}
+	}
+
+	static bool PitAhead(Vector3 p)
+	{
+		RaycastHit2D hit = Physics2D.Raycast(new Vector2(p.x + 2.6f, p.y + 1.5f), Vector2.down, 8f, (1 << Hero.m_LAYER_PLATFORM) | (1 << Hero.m_LAYER_DEATHPIT));
+		return hit.collider == null || hit.collider.gameObject.layer == Hero.m_LAYER_DEATHPIT;
+	}
+
+	static int Visible()
+	{
+		int n = 0;
+		foreach (BaseEnemy enemy in EnemyManager.Instance.EnemiesList)
+		{
+			n += !enemy.IsDead && enemy.IsVisible() ? 1 : 0;
+		}
+		return n;
+	}
+}
