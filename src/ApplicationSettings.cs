@@ -1,7 +1,7 @@
-using System;
+using UnityEngine;
 
 /// <summary>
-/// The build's platform and store ids, from the "Application" entries of PluginPlatformData.
+/// The device's platform, and the build's store ids from the "Application" entries of PluginPlatformData.
 /// </summary>
 public static class ApplicationSettings
 {
@@ -14,7 +14,12 @@ public static class ApplicationSettings
 
 	public static Platform GetPlatform()
 	{
-		return (Platform)Enum.Parse(typeof(Platform), PluginPlatformData.Instance.GetData("Application", "Platform"));
+		switch (Application.platform)
+		{
+			case RuntimePlatform.IPhonePlayer: return Platform.Platform_iOS;
+			case RuntimePlatform.Android: return Platform.Platform_Android;
+			default: return Platform.Platform_WebGL;
+		}
 	}
 
 	public static string GetMarketID()

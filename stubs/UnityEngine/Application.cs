@@ -13,6 +13,9 @@ namespace UnityEngine
 			get { return true; }
 		}
 
+		// The device the game runs on; the host may set it (an Android phone unless set).
+		public static RuntimePlatform platform = RuntimePlatform.Android;
+
 		// A folder the host may set; by default one per process under the temp dir, created on first use.
 		public static string persistentDataPath
 		{
@@ -33,6 +36,13 @@ namespace UnityEngine
 		{
 			return EngineHost.RequestLoad(levelName);
 		}
+	}
+
+	public enum RuntimePlatform
+	{
+		Android,
+		IPhonePlayer,
+		WebGLPlayer,
 	}
 
 	public class AsyncOperation

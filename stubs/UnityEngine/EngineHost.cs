@@ -225,6 +225,7 @@ namespace UnityEngine
 			Resources.Reset();
 			Input.multiTouchEnabled = true;
 			Application.persistentDataPath = null;
+			Application.platform = RuntimePlatform.Android;
 		}
 
 		// Prints the exception as Unity logs it and counts it; the frame goes on.

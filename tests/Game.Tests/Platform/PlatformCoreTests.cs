@@ -21,10 +21,10 @@ namespace Game.Tests.Platform
             base.Dispose();
         }
 
-        static CoreFunctionalities Core(string server, string platform = "Platform_Android")
+        static CoreFunctionalities Core(string server, RuntimePlatform platform = RuntimePlatform.Android)
         {
             PluginPlatformData.Instance.SetData("Galdavo_CoreFunctionalities", "PushNotif_Server", server);
-            PluginPlatformData.Instance.SetData("Application", "Platform", platform);
+            Application.platform = platform;
             CoreFunctionalities core = new GameObject("CoreFunctionalities").AddComponent<CoreFunctionalities>();
             Frames(1);
             return core;
@@ -69,10 +69,10 @@ namespace Game.Tests.Platform
         }
 
         [Theory]
-        [InlineData(false, "Platform_Android", null)]
-        [InlineData(true, "Platform_WebGL", null)]
-        [InlineData(true, "Platform_iOS", "1")]
-        public void TokenGoesOnlyToAConfiguredServerOnAPhone(bool server, string platform, string type)
+        [InlineData(false, RuntimePlatform.Android, null)]
+        [InlineData(true, RuntimePlatform.WebGLPlayer, null)]
+        [InlineData(true, RuntimePlatform.IPhonePlayer, "1")]
+        public void TokenGoesOnlyToAConfiguredServerOnAPhone(bool server, RuntimePlatform platform, string type)
         {
             Token(Core(server ? m_Server.address : "", platform), "abcd");
             Assert.Equal(type, m_Server.requests.Select(r => r.data["type"]).SingleOrDefault());
