@@ -124,9 +124,10 @@ public static class Program
 				}
 			}
 			Vector3 p = hero._transform.position;
-			Print(string.Format("{0,-11} x {1,5:F1} y {2,5:F1}  health {3,3}  arrows {4,2}  score {5,5} {6} combo {7}  platforms {8}  enemies {9}  windows {10}",
+			string multiplier = HUDWindow.Instance.m_ComboScore.text;
+			Print(string.Format("{0,-11} x {1,5:F1} y {2,5:F1}  health {3,3}  arrows {4,2}  score {5,5} ({6})  combo step {7}  platforms {8}  enemies {9}  windows {10}",
 				state, p.x, p.y, hero.CurrentPlayerHealth, GameplayManager.Instance.m_ArrowAmount, ScoreManager.Instance.CurrentScore,
-				HUDWindow.Instance.m_ComboScore.text, hero.ComboStep, LevelManager.Instance.m_PlatformList.Count,
+				multiplier == "" ? "x1" : multiplier, hero.ComboStep, LevelManager.Instance.m_PlatformList.Count,
 				EnemyManager.Instance.EnemiesList.Count, string.Join(",", windows)));
 		}
 		Window challenge = Open(WindowID.ID.ChallengeCompletePopup);

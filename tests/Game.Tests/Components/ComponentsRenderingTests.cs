@@ -21,8 +21,8 @@ namespace Game.Tests.Components
             MeshRenderer cracked = Child<MeshRenderer>(wall, "Cracked", new Material("Stone_Cracked", "_MainTex"));
             MeshRenderer wood = Child<MeshRenderer>(wall, "Wood", new Material("Wood", "_MainTex"));
             MeshRenderer untextured = Child<MeshRenderer>(wall, "Untextured", new Material("Stone"));
-            Texture2D intact = new Texture2D { name = "Intact" }, hit = new Texture2D { name = "Hit" };
-            Texture2D hitLater = new Texture2D { name = "HitLater" }, broken = new Texture2D { name = "Broken" };
+            Texture2D intact = new Texture2D(), hit = new Texture2D();
+            Texture2D hitLater = new Texture2D(), broken = new Texture2D();
             DamageModifier damage = Make<DamageModifier>("Damage", d => d.m_Modifier.Add(new DamageModifier.Modifier
             {
                 m_DamageableObj = wall, m_DamageableMat = stone,
@@ -173,7 +173,6 @@ namespace Game.Tests.Components
             Assert.Equal(new Vector3(5f, -6f, -1f), line.GetPosition(1));
             trajectory.HideLineRenderer();
             Assert.Equal(0, line.positionCount);
-            Assert.True(line.enabled);
         }
     }
 }

@@ -20,10 +20,11 @@ namespace Game.Tests.Components
             return go.GetComponent<TextUpdater>();
         }
 
-        // The counter runs on the wall clock on purpose (its pace ignores timeScale): frames run until its 50 ms are up.
+        // The counter runs on the wall clock on purpose (its pace ignores timeScale): frames run until its 0.3 s are up.
         static List<ulong> CountTo(TextUpdater counter, ulong value, Func<bool> done)
         {
-            counter.SetupSpeed(0.05f, 0.05f, 8f);
+            Frames(1);
+            counter.SetupSpeed(0.3f, 0.3f, 8f);
             counter.RefreshValue(value);
             List<ulong> seen = new List<ulong>();
             Stopwatch watch = Stopwatch.StartNew();

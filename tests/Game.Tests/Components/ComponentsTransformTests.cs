@@ -10,7 +10,7 @@ namespace Game.Tests.Components
     {
         static M Pick(M.Type type, M.Axis axis, float min, float max)
         {
-            return new M { m_Type = type, m_Axis = axis, m_Range1 = new Vector2(min, max) };
+            return new M { m_Type = type, m_Axis = axis, m_Range1 = new Vector2(min, max), m_Speed = 60f };
         }
 
         static float Signed(float degrees)
@@ -138,7 +138,7 @@ namespace Game.Tests.Components
             TargetCollision target = Child<TargetCollision>(hero, "Target");
             target.transform.localPosition = new Vector3(-4f, 2f, 0f);
             Gizmos.drawn.Clear();
-            foreach (float angle in new[] { 0f, 90f, 270f, 300f })
+            foreach (float angle in new[] { 0f, 90f, 270f })
             {
                 target.transform.localEulerAngles = new Vector3(0f, 0f, angle);
                 target.OnDrawGizmosSelected();

@@ -51,7 +51,7 @@ namespace Game.Tests.Play
 			Vector3 p = Hero._transform.position;
 			RaycastHit2D ground = Physics2D.Raycast(new Vector2(p.x, p.y + 5f), Vector2.down, 10f, 1 << Hero.m_LAYER_PLATFORM);
 			Assert.Equal(ground.point.y, p.y, 2);
-			for (int i = 0; i < 12; i++) { Host.Seconds(0.2f); System.Console.WriteLine("DBG " + State() + " " + Time.timeScale + " " + HeroAnimator.speed + " " + Hero._transform.position + " " + Hero.m_RoaredDone + " " + string.Join(",", HeroAnimator.FiredTriggers)); }
+			Host.Seconds(1.5f);
 			Assert.Equal("Run", State());
 			Assert.Null(Open(WindowID.ID.ResultPopup));
 
