@@ -96,15 +96,19 @@ namespace DaltaZo
 		}
 
 		/// <summary>
-		/// The device's back key, given to the front open window; true when it handled it. Unity would
-		/// call this from Update on Input.GetKeyDown(KeyCode.Escape); the stand-in has no keyboard, so
-		/// the host calls it.
+		/// The device's back key (Escape) goes to the front open window.
 		/// </summary>
-		public bool OnBackKey()
+		void Update()
 		{
-			m_Windows.RemoveAll( w => w == null );
-			Window front = m_Windows.FindLast( w => w.IsOpen && w.gameObject.activeInHierarchy );
-			return front != null && front.OnBackButton();
+			if( Input.GetKeyDown( KeyCode.Escape ) )
+			{
+				m_Windows.RemoveAll( w => w == null );
+				Window front = m_Windows.FindLast( w => w.IsOpen && w.gameObject.activeInHierarchy );
+				if( front != null )
+				{
+					front.OnBackButton();
+				}
+			}
 		}
 
 		Transform GetCanvas(string i_Layer, int i_DisplayIndex)

@@ -53,6 +53,7 @@ namespace UnityEngine
 			}
 			Time.s_InFixed = false;
 			RunPass("Update");
+			Input.EndFrame();
 			n = s_Invokes.Count;
 			for (int i = 0; i < n; i++)
 			{
@@ -222,6 +223,7 @@ namespace UnityEngine
 			Time.Reset();
 			Screen.Reset();
 			Physics2D.Reset();
+			Input.EndFrame();
 			Resources.Reset();
 			Input.multiTouchEnabled = true;
 			Application.persistentDataPath = null;

@@ -1,6 +1,13 @@
-// Stand-in for Unity's UnityEngine.Input and Gyroscope (engine absent here): no device input; touches come from the host.
+// Stand-in for Unity's UnityEngine.Input, KeyCode and Gyroscope (engine absent here): no device input; touches and keys come from the host.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
+	public enum KeyCode
+	{
+		Escape,
+	}
+
 	public static class Input
 	{
 		static Gyroscope s_Gyro = new Gyroscope();
@@ -11,6 +18,24 @@ namespace UnityEngine
 		}
 
 		public static bool multiTouchEnabled { get; set; } = true;
+
+		static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
+
+		// The host presses a key (Escape is the device's back key): it is down during the next frame's Update.
+		public static void PressKey(KeyCode key)
+		{
+			s_KeysDown.Add(key);
+		}
+
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return s_KeysDown.Contains(key);
+		}
+
+		internal static void EndFrame()
+		{
+			s_KeysDown.Clear();
+		}
 	}
 
 	public class Gyroscope

@@ -38,7 +38,7 @@ namespace Game.Tests
             Host.Step();
             Assert.NotNull(Open(DaltaZo.WindowID.ID.PausePopup));
             Assert.Equal(0f, Time.timeScale);
-            Assert.True(DaltaZo.WindowsManager.Instance.OnBackKey());
+            Input.PressKey(KeyCode.Escape);
             Host.Step();
             Assert.Null(Open(DaltaZo.WindowID.ID.PausePopup));
             Assert.False(GameplayManager.Instance.IsPause);

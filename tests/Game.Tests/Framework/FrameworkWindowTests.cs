@@ -34,6 +34,13 @@ namespace Game.Tests
             }
         }
 
+        // The device's back key, as the host delivers it: down for one frame.
+        static void Back()
+        {
+            Input.PressKey(KeyCode.Escape);
+            Frames(1);
+        }
+
         internal static WindowsManager Manager(Dictionary<WindowID.ID, GameObject> prefabs)
         {
             WindowsManager wm = new GameObject("WindowsManager").AddComponent<WindowsManager>();
@@ -67,10 +74,10 @@ namespace Game.Tests
             // Pushing an open window again makes no second one; the back key goes to the front window.
             wm.PushWindow(WindowID.ID.CreditsWindow);
             Assert.Equal(1, wm.transform.Find("Windows_0").childCount);
-            Assert.True(wm.OnBackKey());
+            Back();
             Assert.Equal(1, credits.m_Back);
             wm.PushToFront(WindowID.ID.OptionPopup, 0);
-            wm.OnBackKey();
+            Back();
             Assert.Equal(1, options.m_Back);
             Seconds(0.3f);
             Assert.Equal(2, options.m_FadedIn);
@@ -95,7 +102,8 @@ namespace Game.Tests
             Seconds(0.3f);
             Assert.True(options == null);
             Assert.Equal(1, options.m_FadedOut);
-            Assert.False(wm.OnBackKey());
+            Back();
+            Assert.Equal(1, options.m_Back);
         }
 
         [Fact]
@@ -159,7 +167,7 @@ namespace Game.Tests
             Assert.Null(wm.GetWindow(WindowID.ID.PausePopup));
             wm.RemoveWindow(WindowID.ID.PausePopup);
             wm.PushToFront(WindowID.ID.PausePopup, 0);
-            Assert.False(wm.OnBackKey());
+            Back();
             // No prefab for the id: nothing is pushed.
             wm.PushWindow(WindowID.ID.ShopWindow);
             Assert.Null(wm.GetWindow(WindowID.ID.ShopWindow));

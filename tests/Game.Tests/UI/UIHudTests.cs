@@ -243,7 +243,8 @@ namespace Game.Tests
             ResultPopup result = Die(Run());
             int score = ScoreManager.Instance.CurrentScore;
             // Back does not resume a dead hero.
-            Assert.True(WindowsManager.Instance.OnBackKey());
+            Input.PressKey(KeyCode.Escape);
+            Frames(1);
             Assert.NotNull(WindowsManager.Instance.GetWindow(WindowID.ID.ResultPopup));
 
             result.OnClick_MainMenu();
