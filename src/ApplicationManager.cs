@@ -11,7 +11,6 @@ public class ApplicationManager : Singleton<ApplicationManager>
 	{
 		Low,
 		Normal,
-		High,
 	};
 
 	public DeviceLevel m_DeviceLevel = DeviceLevel.Normal;

@@ -10,11 +10,6 @@ using DravatroSerialization;
 /// </summary>
 public class OptionsManager : Singleton<OptionsManager>
 {
-	/// <summary>
-	/// The intro shown by StartIntroSequence; without one, a bare IntroSequence object stands for it.
-	/// </summary>
-	public GameObject m_IntroSequencePrefab;
-
 	private bool m_SoundsActive = true;
 	private bool m_MusicActive = true;
 	private bool m_GoreActive = true;
@@ -76,9 +71,10 @@ public class OptionsManager : Singleton<OptionsManager>
 		{
 			Destroy(m_IntroSequence);
 		}
-		m_IntroSequence = (m_IntroSequencePrefab != null) ? (GameObject)Instantiate(m_IntroSequencePrefab) : new GameObject("IntroSequence", typeof(IntroSequence));
+		m_IntroSequence = new GameObject("IntroSequence", typeof(IntroSequence));
 		m_IntroSequence.transform.SetParent(i_Parent, false);
-		m_IntroFromGameplay = GameplayManager.Instance != null;
+		// Only the level's first-run intro (LevelStart) holds the level; a replay from the options does not.
+		m_IntroFromGameplay = GameplayManager.Instance != null && ProgressionManager.Instance.ShowIntroSequence;
 	}
 
 	/// <summary>

@@ -80,10 +80,4 @@ public class ShopWindow : Window
 		}
 		m_LabelGold.text = ProgressionManager.Instance.GoldCoin.ToString();
 	}
-
-	public override bool OnBackButton()
-	{
-		CloseWindow();
-		return true;
-	}
 }

@@ -9,15 +9,10 @@ namespace DravatroSerialization
 	public static class DravatroSerializer<T>
 	{
 		/// <summary>
-		/// At the end of the stream (a block saved by an older, shorter version) the value is kept.
+		/// A block cut short throws EndOfStreamException (SaveGameManager then resets that block).
 		/// </summary>
 		public static void Read(BinaryReader i_Reader, ref T io_Value)
 		{
-			Stream stream = i_Reader.BaseStream;
-			if (stream.CanSeek && stream.Position >= stream.Length)
-			{
-				return;
-			}
 			object value;
 			if (typeof(T) == typeof(string))
 				value = i_Reader.ReadString();

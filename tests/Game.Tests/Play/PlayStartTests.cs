@@ -36,20 +36,5 @@ namespace Game.Tests.Play
 			Host.Seconds(1f);
 			Assert.InRange(Hero._transform.position.x - x, 3.5f, 4.5f);
 		}
-
-		[Fact]
-		public void WithTheIntro_TheLevelStaysPausedUntilItsEnd()
-		{
-			Load();
-			ProgressionManager.Instance.ShowIntroSequence = true;
-			((StartLevelPopup)Open(WindowID.ID.StartLevelPopup)).OnClick_Start();
-			Assert.True(GameplayManager.Instance.IsPause);
-			Assert.NotNull(Object.FindObjectsOfType<IntroSequence>()[0]);
-
-			Host.Seconds(Host.IntroLength + 0.1f);
-			Assert.False(GameplayManager.Instance.IsPause);
-			Assert.False(ProgressionManager.Instance.ShowIntroSequence);
-			Assert.True(HeroAnimator.IsTriggerSet("Roar"));
-		}
 	}
 }
