@@ -96,11 +96,11 @@ public class Sergeant : BaseEnemy
 
     public override bool Hit(HeroAttackZone.AttackType type, int comboStep, Vector3 i_HitPos)
     {
-        // && binds tighter than ||, so the combo-step test applies only to Normal hits. Only
-        // super, ranged and third-step normal hits get through. Everything else is blocked.
+        // && binds tighter than ||, so the combo-step test applies only to Melee hits. Only
+        // super, ranged and third-step melee hits get through. Everything else is blocked.
         if (type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Melee && comboStep > 2)
         {
-            // This counts for any accepted hit type with a combo step above 2, not only Normal.
+            // This counts for any accepted hit type with a combo step above 2, not only Melee.
             if (comboStep > 2)
             {
                 Singleton<ChallengeManager>.Instance.ShieldedCombo3Killed();

@@ -48,7 +48,7 @@ public class Soldat : BaseEnemy
 
     public override bool Hit(HeroAttackZone.AttackType type, int comboStep, Vector3 i_HitPos)
     {
-        // && binds tighter than ||, so only Normal hits need combo step 3 or higher. Drop, super
+        // && binds tighter than ||, so only Melee hits need combo step 3 or higher. Drop, super
         // and ranged hits always pass.
         if (type == HeroAttackZone.AttackType.Drop || type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Melee && comboStep > 2)
         {

@@ -13,7 +13,6 @@ namespace RenneVan
 		public AudioID_Global m_ID;
 		public AudioClip m_Clip;
 		public bool m_Loop;
-		public float m_Volume = 1f;
 
 		// The source the bank gave it (the host reads its play state).
 		[NonSerialized]
@@ -27,7 +26,6 @@ namespace RenneVan
 			m_Source = i_Source;
 			m_Source.clip = m_Clip;
 			m_Source.loop = m_Loop;
-			m_Source.volume = m_Volume;
 		}
 
 		/// <summary>

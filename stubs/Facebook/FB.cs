@@ -22,9 +22,6 @@ namespace Facebook.Unity
         const string k_NotInitialized = "FB.Init() has not been called";
         const string k_NotLoggedIn = "An active access token must be used to query information about the current user.";
 
-        static int s_NextId = 1;
-
-        public static string AppId { get; private set; }
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
@@ -42,7 +39,6 @@ namespace Facebook.Unity
         // Host only: back to a fresh, uninitialised service.
         public static void Reset()
         {
-            AppId = null;
             Posts.Clear();
             IsInitialized = false;
             AccessToken.CurrentAccessToken = null;
@@ -50,7 +46,6 @@ namespace Facebook.Unity
 
         public static void Init(string appId, bool cookie, bool logging, bool status, bool xfbml, bool frictionlessRequests, string authResponse, HideUnityDelegate onHideUnity, InitDelegate onInitComplete)
         {
-            AppId = appId;
             IsInitialized = true;
             if (onInitComplete != null)
             {
@@ -60,25 +55,10 @@ namespace Facebook.Unity
 
         public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            LogIn(permissions, callback);
-        }
-
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
-        {
-            LogIn(permissions, callback);
-        }
-
-        static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
-        {
-            FBResult result;
-            if (!IsInitialized)
+            FBResult result = new FBResult(Refusal(false));
+            if (result.Error == null)
             {
-                result = new FBResult(k_NotInitialized, string.Empty);
-            }
-            else
-            {
-                AccessToken.CurrentAccessToken = new AccessToken("token_" + UserId + "_" + s_NextId++, UserId, permissions);
-                result = new FBResult(null, "{\"user_id\":\"" + UserId + "\",\"access_token\":\"" + AccessToken.CurrentAccessToken.TokenString + "\"}");
+                AccessToken.CurrentAccessToken = new AccessToken(UserId, permissions);
                 result.AccessToken = AccessToken.CurrentAccessToken;
             }
             Answer(callback, result);
@@ -89,44 +69,25 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        // "me" queries answer with the user's id; anything else with an empty object.
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
-            string error = Refusal(true);
-            string raw = string.Empty;
-            if (error == null)
-            {
-                raw = query.TrimStart('/').StartsWith("me", StringComparison.Ordinal) ? "{\"id\":\"" + UserId + "\"}" : "{}";
-            }
-            Answer(callback, new FBResult(error, raw));
+            Answer(callback, new FBResult(Refusal(true)));
         }
 
         // The feed dialog needs no login (it asks the user itself); it posts at once.
         public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription, Uri picture, string mediaSource, FacebookDelegate<IShareResult> callback)
         {
             string error = Refusal(false);
-            string raw = error == null ? "{\"post_id\":\"" + (toId ?? UserId) + "_" + s_NextId++ + "\"}" : string.Empty;
             if (error == null)
             {
                 Posts.Add(new Post { toId = toId, linkDescription = linkDescription });
             }
-            Answer(callback, new FBResult(error, raw));
+            Answer(callback, new FBResult(error));
         }
 
         public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
-            string error = Refusal(true);
-            string raw = string.Empty;
-            if (error == null)
-            {
-                List<string> ids = new List<string>();
-                foreach (string id in to ?? new string[0])
-                {
-                    ids.Add("\"" + id + "\"");
-                }
-                raw = "{\"request\":\"" + s_NextId++ + "\",\"to\":[" + string.Join(",", ids) + "]}";
-            }
-            Answer(callback, new FBResult(error, raw));
+            Answer(callback, new FBResult(Refusal(true)));
         }
 
         static string Refusal(bool needsLogin)

@@ -7,7 +7,6 @@ namespace Facebook.Unity
     {
         string Error { get; }
         bool Cancelled { get; }
-        string RawResult { get; }
     }
 
     public interface IShareResult : IResult
@@ -26,31 +25,26 @@ namespace Facebook.Unity
     {
         public static AccessToken CurrentAccessToken { get; internal set; }
 
-        public string TokenString { get; private set; }
         public string UserId { get; private set; }
         public IEnumerable<string> Permissions { get; private set; }
 
-        public AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
+        public AccessToken(string userId, IEnumerable<string> permissions)
         {
-            TokenString = tokenString;
             UserId = userId;
             Permissions = permissions != null ? new List<string>(permissions) : new List<string>();
         }
     }
 
-    // One result shape for every call: Error is null on success; RawResult is the service's JSON answer.
+    // One result shape for every call: Error is null on success; nobody cancels here.
     public class FBResult : ILoginResult, IShareResult, IGraphResult, IAppRequestResult
     {
         public string Error { get; private set; }
-        public bool Cancelled { get; private set; }
-        public string RawResult { get; private set; }
+        public bool Cancelled { get { return false; } }
         public AccessToken AccessToken { get; set; }
 
-        public FBResult(string error, string rawResult, bool cancelled = false)
+        public FBResult(string error)
         {
             Error = error;
-            RawResult = rawResult;
-            Cancelled = cancelled;
         }
     }
 }

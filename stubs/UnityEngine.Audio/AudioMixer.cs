@@ -1,26 +1,19 @@
-// Stand-in for Unity's UnityEngine.Audio.AudioMixer and AudioMixerSnapshot (engine absent here): no sound, values and the current snapshot are kept.
+// Stand-in for Unity's UnityEngine.Audio.AudioMixer and AudioMixerSnapshot (engine absent here): no sound; the current snapshot is kept.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         Dictionary<string, AudioMixerSnapshot> m_Snapshots = new Dictionary<string, AudioMixerSnapshot>();
 
-        // The snapshot last transitioned to (null until one is), and that transition's time.
+        // The snapshot last transitioned to (null until one is).
         public AudioMixerSnapshot currentSnapshot { get; internal set; }
-        public float lastTransitionTime { get; internal set; }
 
+        // Every parameter is exposed here; there is no sound to change.
         public bool SetFloat(string name, float value)
         {
-            m_Floats[name] = value;
             return true;
-        }
-
-        public bool GetFloat(string name, out float value)
-        {
-            return m_Floats.TryGetValue(name, out value);
         }
 
         // The mixer has whatever snapshot is asked for; the same name gives the same snapshot.
@@ -49,7 +42,6 @@ namespace UnityEngine.Audio
         public void TransitionTo(float timeToReach)
         {
             audioMixer.currentSnapshot = this;
-            audioMixer.lastTransitionTime = timeToReach;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AudioSource and AudioClip (engine absent here): no sound; play state, time, loop, pitch, volume and mute are kept.
+// Stand-in for Unity's UnityEngine.AudioSource and AudioClip (engine absent here): no sound; play state, time, loop, pitch and mute are kept.
 namespace UnityEngine
 {
 	// A blank clip: it has no length, so a source plays it until stopped.
@@ -12,7 +12,6 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public float pitch { get; set; } = 1f;
-		public float volume { get; set; } = 1f;
 		// Seconds into the clip: set before Play to start there; Stop rewinds it.
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }

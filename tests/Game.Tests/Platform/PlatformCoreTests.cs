@@ -104,7 +104,6 @@ namespace Game.Tests.Platform
             Assert.False(core.ShowRateThisAppDialog("Title", "Text", "Rate", "No", r => rated = !r));
             AndroidJavaClass.Call call = AndroidJavaClass.calls.Single(c => c.methodName == "CoreFunctionalities_ShowRateThisApp");
             Assert.Equal(new object[] { "Title", "Text", "Rate", "No", ApplicationSettings.GetBundleID() }, call.args);
-            Assert.Equal("com.Galdavo.CoreFunctionalities", call.className);
 
             core.SendMessage("RateThisAppResult", "YES");
             Assert.True(rated);

@@ -89,6 +89,8 @@ namespace Game.Tests.Play
 			soldat.Hit(HeroAttackZone.AttackType.Melee, 3, Vector3.zero);
 			Assert.True(soldat.IsDead);
 			Assert.False(soldat.m_ShieldTransform.gameObject.activeSelf);
+			Host.Step();
+			Assert.Contains("fxShieldExplode_Big", Fired());
 
 			Sergeant sergeant = Enemy<Sergeant>("SergeantEnemy", 12f);
 			Assert.False(sergeant.Hit(HeroAttackZone.AttackType.Drop, 1, Vector3.zero));
@@ -101,8 +103,13 @@ namespace Game.Tests.Play
 			Assert.True(sergeant.IsDead);
 			Assert.True(sergeant.m_ShieldTransform.gameObject.activeSelf);
 			Assert.False(sergeant.m_Shield.gameObject.activeSelf);
+
+			// A third combo hit breaks the Sergeant's shield.
+			sergeant = Enemy<Sergeant>("SergeantEnemy", 12f);
+			sergeant.Hit(HeroAttackZone.AttackType.Melee, 3, Vector3.zero);
+			Assert.False(sergeant.m_ShieldTransform.gameObject.activeSelf);
 			Host.Step();
-			Assert.Contains("fxShieldExplode_Big", Fired());
+			Assert.Contains("fxShieldExplode_Small", Fired());
 		}
 
 		[Fact]
