@@ -17,8 +17,7 @@ public class ChallengePanel : MonoBehaviour
 	/// <param name="i_Progress">0..1.</param>
 	public void initPanel(int i_Index, bool i_Done, int i_Current, int i_Total, float i_Progress, bool i_Locked)
 	{
-		// Challenge i has the name key of challenge i + 1 (LocID counts from 1).
-		m_Name.text = Singleton<LocalizationManager>.Instance.GetString( "id_Challenge" + (i_Index + 1) + "_Name" );
+		m_Name.text = Singleton<LocalizationManager>.Instance.GetString( ChallengeManager.Instance.mChallengeList[i_Index].m_Name );
 		m_Amount.text = i_Current + "/" + i_Total;
 		m_ProgressBar.value = i_Progress;
 

@@ -8,7 +8,7 @@ using UnityEngine;
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
 	private static T m_Instance;
-	private static bool m_Destroyed;
+	private static bool m_InstanceDestroyed;
 
 	/// <summary>
 	/// Set before base.Awake() to keep the object across scene loads.
@@ -23,7 +23,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 			{
 				T[] found = FindObjectsOfType<T>();
 				m_Instance = ( found.Length > 0 ) ? found[0] : new GameObject( typeof(T).Name ).AddComponent<T>();
-				m_Destroyed = false;
+				m_InstanceDestroyed = false;
 			}
 			return m_Instance;
 		}
@@ -35,7 +35,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	/// </summary>
 	public static bool IsDestroyed()
 	{
-		return m_Destroyed;
+		return m_InstanceDestroyed;
 	}
 
 	public virtual void Awake()
@@ -46,7 +46,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 			return;
 		}
 		m_Instance = this as T;
-		m_Destroyed = false;
+		m_InstanceDestroyed = false;
 		if( m_DontDestroyOnLoad )
 		{
 			DontDestroyOnLoad( gameObject );
@@ -57,7 +57,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	{
 		if( ReferenceEquals( m_Instance, this ) )
 		{
-			m_Destroyed = true;
+			m_InstanceDestroyed = true;
 		}
 	}
 }

@@ -31,9 +31,9 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public AudioMixer audioMixer { get; private set; }
+        AudioMixer audioMixer { get; set; }
 
-        public AudioMixerSnapshot(AudioMixer mixer, string name)
+        internal AudioMixerSnapshot(AudioMixer mixer, string name)
         {
             audioMixer = mixer;
             this.name = name;

@@ -1,7 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events.UnityAction delegates (engine absent here).
+// Stand-in for Unity's UnityEngine.Events.UnityAction<T0> delegate (engine absent here).
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
 }

@@ -12,10 +12,8 @@ namespace UnityEngine.UI
             List<UnityAction<Vector2>> m_Calls = new List<UnityAction<Vector2>>();
 
             public void AddListener(UnityAction<Vector2> call) { m_Calls.Add(call); }
-            public void RemoveListener(UnityAction<Vector2> call) { m_Calls.Remove(call); }
-            public void RemoveAllListeners() { m_Calls.Clear(); }
 
-            public void Invoke(Vector2 value)
+            internal void Invoke(Vector2 value)
             {
                 foreach (UnityAction<Vector2> call in m_Calls.ToArray())
                 {
@@ -32,20 +30,15 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
+        float decelerationRate { get; set; } = 0.135f;
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
         // 0 is the left (bottom) end and 1 the right (top) end. While the content is larger than the view,
         // the position follows the content's anchoredPosition; otherwise the value set is kept.
-        public Vector2 normalizedPosition
+        Vector2 normalizedPosition
         {
             get { return new Vector2(GetNormalized(0), GetNormalized(1)); }
-            set
-            {
-                SetNormalized(0, value.x);
-                SetNormalized(1, value.y);
-            }
         }
 
         public float horizontalNormalizedPosition

@@ -4,7 +4,6 @@ namespace UnityEngine.UI
     public class Image : MonoBehaviour
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
 
         // Sprites carry no pixel size here, so the rect keeps its size.
         public void SetNativeSize()
@@ -21,8 +20,8 @@ namespace UnityEngine.UI
     {
         float m_Value;
 
-        public float minValue { get; set; } = 0f;
-        public float maxValue { get; set; } = 1f;
+        float minValue { get; set; } = 0f;
+        float maxValue { get; set; } = 1f;
 
         public float value
         {

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public struct Call
         {
-            public string className;
             public string methodName;
             public object[] args;
         }
@@ -15,16 +14,13 @@ namespace UnityEngine
         // Every static call made so far, in order; the host reads and clears it.
         public static readonly List<Call> calls = new List<Call>();
 
-        readonly string m_ClassName;
-
         public AndroidJavaClass(string className)
         {
-            m_ClassName = className;
         }
 
         public void CallStatic(string methodName, params object[] args)
         {
-            calls.Add(new Call { className = m_ClassName, methodName = methodName, args = args });
+            calls.Add(new Call { methodName = methodName, args = args });
         }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
     public enum AnimatorUpdateMode
     {
         Normal = 0,
-        AnimatePhysics = 1,
         UnscaledTime = 2
     }
 
@@ -37,10 +36,8 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
         public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
         public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
-        // Layer 0 weighs 1 and the others 0 until set, as in a fresh controller.
-        public float GetLayerWeight(int layerIndex) { float v; return m_LayerWeights.TryGetValue(layerIndex, out v) ? v : (layerIndex == 0 ? 1f : 0f); }
 
-        // A trigger stays set until ResetTrigger (or the host's ConsumeTrigger, standing in for a transition).
+        // A trigger stays set until ResetTrigger.
         public void SetTrigger(string name)
         {
             m_Triggers.Add(name);
@@ -51,7 +48,6 @@ namespace UnityEngine
 
         // For the host: whether the trigger is pending, and every trigger set so far, in order.
         public bool IsTriggerSet(string name) { return m_Triggers.Contains(name); }
-        public bool ConsumeTrigger(string name) { return m_Triggers.Remove(name); }
         public List<string> FiredTriggers { get { return m_FiredTriggers; } }
     }
 }

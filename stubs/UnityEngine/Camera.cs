@@ -3,10 +3,9 @@ namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 
-		public float aspect
+		float aspect
 		{
 			get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
 		}
@@ -35,7 +34,7 @@ namespace UnityEngine
 			return new Vector3((position.x - c.x + w) / (2f * w), (position.y - c.y + h) / (2f * h), position.z - c.z);
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 position)
+		Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			Vector3 c = transform.position;
 			float h = orthographicSize;
@@ -46,12 +45,6 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 v = WorldToViewportPoint(position);
-			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
 		}
 	}
 }

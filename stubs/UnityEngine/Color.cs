@@ -6,10 +6,10 @@ namespace UnityEngine
 {
     public struct Color
     {
-        public float r;
+        internal float r;
         public float g;
-        public float b;
-        public float a;
+        internal float b;
+        internal float a;
 
         public Color(float r, float g, float b, float a = 1f)
         {
@@ -20,14 +20,10 @@ namespace UnityEngine
         }
 
         public static Color red { get { return new Color(1f, 0f, 0f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f); } }
-        public static Color blue { get { return new Color(0f, 0f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         // t is clamped to [0, 1].
-        public static Color Lerp(Color a, Color b, float t)
+        internal static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
@@ -50,8 +46,8 @@ namespace UnityEngine
 
     public struct GradientColorKey
     {
-        public Color color;
-        public float time;
+        internal Color color;
+        internal float time;
 
         public GradientColorKey(Color col, float time)
         {

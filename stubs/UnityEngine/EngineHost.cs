@@ -231,7 +231,7 @@ namespace UnityEngine
 		}
 
 		// Prints the exception as Unity logs it and counts it; the frame goes on.
-		public static void LogException(Exception e)
+		internal static void LogException(Exception e)
 		{
 			ExceptionCount++;
 			string trace = string.Join(Environment.NewLine, Array.FindAll((e.StackTrace ?? "").Split(Environment.NewLine),

@@ -21,10 +21,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		// A Transform type among the components (e.g. typeof(RectTransform)) becomes the object's transform.
 		public GameObject(string name, params Type[] components)
 		{
@@ -52,11 +48,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return m_Transform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public bool activeSelf
@@ -184,7 +175,7 @@ namespace UnityEngine
 		}
 
 		// Calls the method (private too) on every MonoBehaviour of this active object; an exception in it is logged.
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		internal void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (m_Destroyed || m_IsAsset || !activeInHierarchy)
 			{

@@ -9,7 +9,6 @@ namespace UnityEngine
         {
             public string shape;
             public Vector3[] points;
-            public float radius;
             public Color color;
         }
 
@@ -20,7 +19,7 @@ namespace UnityEngine
 
         public static void DrawSphere(Vector3 center, float radius)
         {
-            drawn.Add(new Drawing { shape = "Sphere", points = new Vector3[] { center }, radius = radius, color = color });
+            drawn.Add(new Drawing { shape = "Sphere", points = new Vector3[] { center }, color = color });
         }
 
         public static void DrawLine(Vector3 from, Vector3 to)

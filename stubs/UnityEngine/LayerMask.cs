@@ -28,10 +28,5 @@ namespace UnityEngine
         {
             return Array.IndexOf(s_Names, layerName);
         }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? s_Names[layer] ?? string.Empty : string.Empty;
-        }
     }
 }

@@ -10,10 +10,6 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
         public Vector2 mainTextureOffset { get; set; }
 
-        public Material()
-        {
-        }
-
         // A host makes one whose shader declares the given properties (e.g. "_Color", "_Lerp").
         public Material(string name, params string[] propertyNames)
         {
@@ -24,7 +20,7 @@ namespace UnityEngine
             }
         }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             renderQueue = source.renderQueue;
@@ -41,12 +37,6 @@ namespace UnityEngine
         public Color GetColor(string name) { object v; return m_Properties.TryGetValue(name, out v) && v is Color ? (Color)v : default(Color); }
         public float GetFloat(string name) { object v; return m_Properties.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public Texture2D GetTexture(string name) { object v; m_Properties.TryGetValue(name, out v); return v as Texture2D; }
-
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
     }
 
     // Blank art placeholders (Resources.Load makes them by their parameterless constructors).

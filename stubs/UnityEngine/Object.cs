@@ -110,7 +110,7 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original);
 		}
 
-		public static Object Instantiate(Object original)
+		internal static Object Instantiate(Object original)
 		{
 			if (original == null)
 			{

@@ -13,10 +13,8 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints2D
 	{
-		None = 0,
 		FreezePositionX = 1,
 		FreezePositionY = 2,
-		FreezePosition = 3,
 		FreezeRotation = 4,
 		FreezeAll = 7
 	}
@@ -27,7 +25,7 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public RigidbodyConstraints2D constraints { get; set; }
 		public float gravityScale { get; set; } = 1f;
-		public float mass { get; set; } = 1f;
+		internal float mass { get; set; } = 1f;
 
 		// Force: a velocity change of force * fixedDeltaTime / mass; Impulse: force / mass.
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
@@ -45,7 +43,7 @@ namespace UnityEngine
 		public Vector2 offset { get; set; }
 
 		// The body on this object or the nearest parent that has one.
-		public Rigidbody2D attachedRigidbody
+		internal Rigidbody2D attachedRigidbody
 		{
 			get
 			{
@@ -105,31 +103,27 @@ namespace UnityEngine
 
 	public struct ContactPoint2D
 	{
-		public ContactPoint2D(Vector2 point, Vector2 normal)
+		public ContactPoint2D(Vector2 normal)
 		{
-			this.point = point;
 			this.normal = normal;
 		}
 
-		public Vector2 point { get; private set; }
 		public Vector2 normal { get; private set; }
 	}
 
 	// collider is the other one; a host may build one to send a collision message itself.
 	public class Collision2D
 	{
-		public Collision2D(Collider2D collider, Collider2D otherCollider, ContactPoint2D[] contacts)
+		public Collision2D(Collider2D collider, ContactPoint2D[] contacts)
 		{
 			this.collider = collider;
-			this.otherCollider = otherCollider;
 			this.contacts = contacts;
 		}
 
 		public Collider2D collider { get; private set; }
-		public Collider2D otherCollider { get; private set; }
 		public ContactPoint2D[] contacts { get; private set; }
 
-		public Rigidbody2D rigidbody
+		Rigidbody2D rigidbody
 		{
 			get { return collider.attachedRigidbody; }
 		}
@@ -142,32 +136,25 @@ namespace UnityEngine
 
 	public struct RaycastHit2D
 	{
-		internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance)
+		internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal)
 		{
 			this.collider = collider;
 			this.point = point;
 			this.normal = normal;
-			this.distance = distance;
 		}
 
 		public Collider2D collider { get; private set; }
 		public Vector2 point { get; private set; }
 		public Vector2 normal { get; private set; }
-		public float distance { get; private set; }
-
-		public static implicit operator bool(RaycastHit2D hit)
-		{
-			return hit.collider != null;
-		}
 	}
 
 	public static class Physics2D
 	{
-		public const int DefaultRaycastLayers = -5;
+		internal const int DefaultRaycastLayers = -5;
 		const float Touch = 0.01f;
 		const float LandTolerance = 0.05f;
 
-		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+		internal static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
 		static List<Vector2> s_Outline = new List<Vector2>();
 		static Dictionary<(int, int, bool), Contact> s_Contacts = new Dictionary<(int, int, bool), Contact>();
@@ -177,7 +164,6 @@ namespace UnityEngine
 			internal Collider2D m_A;
 			internal Collider2D m_B;
 			internal Vector2 m_Normal;
-			internal Vector2 m_Point;
 		}
 
 		static bool IsLive(Collider2D c, int layerMask)
@@ -220,7 +206,7 @@ namespace UnityEngine
 				}
 				if (inside && n > 2)
 				{
-					return new RaycastHit2D(c, origin, -dir, 0f);
+					return new RaycastHit2D(c, origin, -dir);
 				}
 				for (int i = 0; i < n; i++)
 				{
@@ -240,7 +226,7 @@ namespace UnityEngine
 							normal = -normal;
 						}
 						bestT = t;
-						best = new RaycastHit2D(c, origin + dir * t, normal, t);
+						best = new RaycastHit2D(c, origin + dir * t, normal);
 					}
 				}
 			}
@@ -376,7 +362,6 @@ namespace UnityEngine
 					ct.m_B = b;
 					float ay = (amin.y + amax.y) - (bmin.y + bmax.y), ax = (amin.x + amax.x) - (bmin.x + bmax.x);
 					ct.m_Normal = oy <= ox ? new Vector2(0f, ay >= 0f ? 1f : -1f) : new Vector2(ax >= 0f ? 1f : -1f, 0f);
-					ct.m_Point = new Vector2((Math.Max(amin.x, bmin.x) + Math.Min(amax.x, bmax.x)) * 0.5f, (Math.Max(amin.y, bmin.y) + Math.Min(amax.y, bmax.y)) * 0.5f);
 					(int, int, bool) key = Key(a, b, trigger);
 					now[key] = ct;
 					bool known = s_Contacts.ContainsKey(key);
@@ -417,7 +402,7 @@ namespace UnityEngine
 				if (!trigger)
 				{
 					Vector2 normal = side == 0 ? ct.m_Normal : -ct.m_Normal;
-					arg = new Collision2D(other, self, new ContactPoint2D[] { new ContactPoint2D(ct.m_Point, normal) });
+					arg = new Collision2D(other, new ContactPoint2D[] { new ContactPoint2D(normal) });
 				}
 				GameObject go = self.m_GameObject;
 				Rigidbody2D body = self.attachedRigidbody;

@@ -14,7 +14,7 @@ namespace UnityEngine
         }
 
         // In [0, 1], both ends included.
-        public static float value
+        internal static float value
         {
             get { return (float)(s_Rng.NextInt64(0, (long)int.MaxValue + 1) / (double)int.MaxValue); }
         }

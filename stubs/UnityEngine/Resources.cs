@@ -74,7 +74,7 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public TextAsset(string text)
+		internal TextAsset(string text)
 		{
 			this.text = text;
 		}

@@ -36,7 +36,7 @@ namespace UnityEngine
 			get { return s_UnscaledDeltaTime; }
 		}
 
-		public static int frameCount { get; internal set; }
+		internal static int frameCount { get; set; }
 
 		public static float timeScale
 		{

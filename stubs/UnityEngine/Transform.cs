@@ -55,7 +55,7 @@ namespace UnityEngine
 		}
 
 		// Product of the scales up the hierarchy (rotation ignored).
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
 		}
@@ -71,7 +71,7 @@ namespace UnityEngine
 			return (object)m_Parent == null ? p : m_Parent.TransformPoint(p);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 position)
+		internal Vector3 InverseTransformPoint(Vector3 position)
 		{
 			Vector3 p = (object)m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
 			p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
@@ -83,7 +83,7 @@ namespace UnityEngine
 			return b == 0f ? 0f : a / b;
 		}
 
-		public Transform root
+		internal Transform root
 		{
 			get { return (object)m_Parent == null ? this : m_Parent.root; }
 		}
@@ -205,7 +205,7 @@ namespace UnityEngine
 		}
 	}
 
-	// anchoredPosition is the local x/y here; rect is a sizeDelta-sized box centred on the pivot.
+	// anchoredPosition is the local x/y here; rect is sizeDelta-sized.
 	public sealed class RectTransform : Transform
 	{
 		public Vector2 sizeDelta { get; set; }
@@ -218,7 +218,7 @@ namespace UnityEngine
 
 		public Rect rect
 		{
-			get { return new Rect(-sizeDelta.x * 0.5f, -sizeDelta.y * 0.5f, sizeDelta.x, sizeDelta.y); }
+			get { return new Rect(sizeDelta.x); }
 		}
 	}
 }

@@ -51,17 +51,11 @@ namespace Game.Tests
             Load();
             Start();
             Infantry[] guards = { Enemy<Infantry>("InfantryEnemy", 5f), Enemy<Infantry>("InfantryEnemy", 7f) };
-            // The scene has no fire arrow pool: one built as its prefab would be.
-            GameObject go = Object.Instantiate(GameplayScene.Pools["Arrow"]);
-            Object.DestroyImmediate(go.GetComponent<Arrow>());
-            FireArrow fire = go.AddComponent<FireArrow>();
-            fire.OwnerLayer = 11;
-            go.transform.position = Hero._transform.position + new Vector3(3f, 0.5f, 0f);
-            go.SetActive(true);
-            go.GetComponent<Rigidbody2D>().velocity = new Vector2(20f, 0f);
+            ProjectileSpawner.SpawnArrow(ProjectileSpawner.ProjectileType.FireArrow, 11, Hero._transform.position + new Vector3(3f, 0.5f, 0f), Vector3.right, 20f, false);
+            FireArrow fire = Object.FindObjectsOfType<FireArrow>().Single();
             Host.Seconds(0.4f);
             Assert.True(guards.All(g => g.IsDead));
-            Assert.True(go.activeSelf);
+            Assert.True(fire.gameObject.activeSelf);
         }
     }
 }

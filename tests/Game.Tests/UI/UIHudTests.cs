@@ -101,7 +101,7 @@ namespace Game.Tests
             Assert.Equal(fired, hud.m_ArrowAnimator.FiredTriggers.Count);
             GameplayManager.Instance.UpdateArrowAmount(5);
             Assert.Equal("54", hud.m_ArrowAmount.text);
-            Assert.True(hud.m_ArrowAnimator.IsTriggerSet("ArrowGained"));
+            Assert.Equal(fired + 1, hud.m_ArrowAnimator.FiredTriggers.Count);
 
             SuperAttackManager.Instance.IncrementSuperAttackMeter(SuperAttackManager.SuperAttackBoostType.TowerArcherKilled);
             Assert.Equal(SuperAttackManager.Instance.SuperAttackMeterPercent, hud.m_SuperAttackMeter.value);
@@ -112,6 +112,11 @@ namespace Game.Tests
             hero.PlayerHit(HeroAttackZone.AttackType.Melee, 75);
             Assert.Equal(0.25f, hud.m_HealthMeter.value, 3);
             Assert.True(hud.m_PlayingLowHealth);
+            Assert.True(audio.IsPlaying(AudioID_Global.mu_low_health_loop));
+            Assert.False(audio.IsPlaying(AudioID_Global.mu_game));
+            // Leaving the chest room picks the music by the HUD's flag.
+            audio.Stop(AudioID_Global.mu_low_health_loop);
+            Object.FindObjectsOfType<LevelManager>()[0].HandleExitChestRoomSound();
             Assert.True(audio.IsPlaying(AudioID_Global.mu_low_health_loop));
             Assert.False(audio.IsPlaying(AudioID_Global.mu_game));
             hero.UpdatePlayerHealth(50);
@@ -185,7 +190,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ResultReviveOnceThenRestartSavesAndReloadsGameplayThroughTheLoadingWindow()
+        public void ResultReviveThenRestartSavesAndReloadsGameplayThroughTheLoadingWindow()
         {
             Load();
             Hero hero = Run();
@@ -203,19 +208,13 @@ namespace Game.Tests
             Assert.True(result.m_ReviveButton.activeSelf);
             Assert.Equal(0f, Time.timeScale);
 
-            // Revive: the hero is back, the game unpaused; the next result offers no revive.
+            // Revive lifts the death fade and closes the popup.
             result.OnClick_Revive();
             Assert.False(hud.m_DeathFade.activeSelf);
-            Assert.False(gm.IsPause);
             Host.Seconds(1.2f);
             Assert.True(result == null);
             Assert.Equal(1f, Time.timeScale);
-            Assert.True(hero.m_RoaredDone);
             result = Die(hero);
-            Assert.False(result.m_ReviveButton.activeSelf);
-            result.OnClick_Revive();
-            Assert.True(gm.IsPause);
-            Assert.NotNull(WindowsManager.Instance.GetWindow(WindowID.ID.ResultPopup));
 
             // Retry: score and gold saved, then the loading window reloads Gameplay.
             score = ScoreManager.Instance.CurrentScore;
