@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -86,6 +87,35 @@ namespace Game.Tests.Challenges
             CM.AddTotalScore(2000);
             Assert.True(CM.mChallengeComplete);
             Assert.False(CM.ShowRateThisApp);
+        }
+
+        [Fact]
+        public void ArrowAndAttackChallengesCountOnlyTheirOwnKills()
+        {
+            CM.ArrowKill(2, true); // one arrow shot in the air hits 2 enemies
+            CM.ArrowKill(1, false);
+            CM.ArrowKill(1, false);
+            CM.KillEnemy(HeroAttackZone.AttackType.Ranged);
+            CM.KillEnemy(HeroAttackZone.AttackType.Melee);
+            Assert.Equal(new[] { 2, 1, 1, 0 }, new[] { ("ArrowKill", "Pierce"), ("ArrowKill", "Air"), ("KillEnemy", "Melee"), ("KillEnemy", "Drop") }
+                .Select(k => { Goto(k.Item1, k.Item2); return CM.CurrentCompletion(); }));
+        }
+
+        [Fact]
+        public void ASecondManagerThatWakesIsDestroyedAndTheFirstStaysAndIsSaved()
+        {
+            ChallengeManager first = CM;
+            ChallengeManager second = new GameObject("ChallengeManager").AddComponent<ChallengeManager>();
+            Frames(1);
+            Assert.True(second == null);
+            Assert.Same(first, CM);
+            CM.JumpCliff();
+            SaveGameManager.Instance.Save();
+            string path = Application.persistentDataPath;
+            EngineHost.Reset();
+            Application.persistentDataPath = path;
+            Goto("JumpCliff");
+            Assert.Equal(1, CM.CurrentCompletion());
         }
     }
 }

@@ -15,6 +15,22 @@ namespace Game.Tests
     public class FrameworkMessageTests : EngineTest
     {
         [Fact]
+        public void SetStateUnloadsTheOldStateThenLoadsTheNew()
+        {
+            var sm = new DRAVATRO_StateMachine.StateMachine();
+            var log = new List<string>();
+            sm.AddCallback(1, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, () => log.Add("unload1"));
+            sm.AddCallback(2, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, () => log.Add("load2"));
+            sm.AddCallback(2, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, () => log.Add("update2"));
+            sm.SetState(1);
+            sm.SetState(2);
+            sm.OnUpdate();
+            sm.OnFixedUpdate();
+            Assert.Equal(new[] { "unload1", "load2", "update2" }, log);
+            Assert.Equal(2, sm.CurrentState);
+        }
+
+        [Fact]
         public void BroadcastReachesTheListenersOfThatName()
         {
             FrameworkListener listener = new GameObject("L").AddComponent<FrameworkListener>();

@@ -94,13 +94,17 @@ namespace Game.Tests
             Assert.True(credits == null);
             Assert.Equal(1, credits.m_FadedOut);
 
-            // State 3 fades out, then destroys.
+            // State 3 and CloseWindow() fade out (in unscaled time, so also while paused), then destroy.
+            wm.PushWindow(WindowID.ID.CreditsWindow);
+            Window again = wm.GetWindow(WindowID.ID.CreditsWindow);
+            Time.timeScale = 0f;
+            again.CloseWindow();
             options.SetState(3);
             Assert.Null(wm.GetWindow(WindowID.ID.OptionPopup));
             Frames(5);
-            Assert.False(options == null);
+            Assert.False(options == null || again == null);
             Seconds(0.3f);
-            Assert.True(options == null);
+            Assert.True(options == null && again == null);
             Assert.Equal(1, options.m_FadedOut);
             Back();
             Assert.Equal(1, options.m_Back);

@@ -27,6 +27,7 @@ namespace Game.Tests.Platform
         [InlineData(1, 3, 1)]
         public void QuitShowsAReadyVideoOnlyWhenTheCountReachesZero(int quits, int quitsAfter, int revives)
         {
+            Assert.StartsWith("vz", AdColonyManager.Instance.GetZoneID("Quit")); // the settings' zone, which the SDK needs
             ProgressionManager progress = ProgressionManager.Instance;
             progress.ShowIntroSequence = false;
             progress.QuitCount = quits;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Platform
 {
-    // AudioManager with gameplay bank prefabs (music: mu_game, mu_chest; HUD: ui_clic, ba_scream, mu_chest) loaded as Hero loads them.
+    // AudioManager with gameplay bank prefabs (music: mu_game, mu_chest; HUD: ui_clic, ba_scream, mu_chest, ba_super_attack) loaded as Hero loads them.
     public class PlatformAudioTests : EngineTest
     {
         readonly AudioManager m_Audio;
@@ -20,7 +20,7 @@ namespace Game.Tests.Platform
             m_Audio.m_GameplayAudioPool = new[]
             {
                 Bank(AudioBankID.Audio_Music, AudioID_Global.mu_game, AudioID_Global.mu_chest),
-                Bank(AudioBankID.Audio_HUD, AudioID_Global.ui_clic, AudioID_Global.ba_scream, AudioID_Global.mu_chest),
+                Bank(AudioBankID.Audio_HUD, AudioID_Global.ui_clic, AudioID_Global.ba_scream, AudioID_Global.mu_chest, AudioID_Global.ba_super_attack),
             };
         }
 
@@ -102,7 +102,7 @@ namespace Game.Tests.Platform
         public void PauseListAndSnapshotsAsThePausePopupUsesThem()
         {
             Load();
-            m_Audio.Play(AudioID_Global.ba_scream);
+            m_Audio.PlayAtTime(AudioID_Global.ba_scream, null, 1f);
             m_Audio.Play(AudioID_Global.mu_game);
             AudioMixer mixer = Resources.Load<AudioMixer>("Audio/Master");
 
@@ -116,6 +116,8 @@ namespace Game.Tests.Platform
             m_Audio.ResumeAllSound();
             Assert.Equal("Main", mixer.currentSnapshot.name);
             Assert.True(Source(AudioBankID.Audio_HUD, AudioID_Global.ba_scream).isPlaying);
+            Assert.Equal(1f, Source(AudioBankID.Audio_HUD, AudioID_Global.ba_scream).time); // resumed, not restarted
+            Assert.False(Source(AudioBankID.Audio_HUD, AudioID_Global.ba_super_attack).isPlaying); // was idle: stays idle
         }
 
         [Fact]

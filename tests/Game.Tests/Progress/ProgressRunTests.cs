@@ -68,6 +68,8 @@ namespace Game.Tests.Progress
 			ProgressionManager.Instance.GoldCoin = 10000;
 			foreach (Item item in Enum.GetValues(typeof(Item)))
 				Assert.True(PowerupManager.Instance.Buy(item));
+			// A run takes one of each held consumable: the second pack is for the next run.
+			Assert.True(PowerupManager.Instance.Buy(Item.HealthPack));
 			GameplayScene.Load(false);
 			StartRun();
 			Hero hero = Hero.Instance;
@@ -86,7 +88,7 @@ namespace Game.Tests.Progress
 			Host.Seconds(1f);
 			StartRun();
 			Assert.Equal(ProjectileSpawner.ProjectileType.Arrow, Hero.Instance.CurrentProjectileType);
-			Assert.Equal(100f, Hero.Instance.GetPlayerMaxHealth());
+			Assert.Equal(150f, Hero.Instance.GetPlayerMaxHealth());
 			Assert.True(Hero.Instance.CanThrowArrow());
 			SuperAttackManager.Instance.IncrementSuperAttackMeter(SuperAttackManager.SuperAttackBoostType.InfantryKilled);
 			Assert.Equal(0.1f, SuperAttackManager.Instance.SuperAttackMeterPercent, 3);

@@ -36,7 +36,7 @@ namespace Game.Tests.Progress
 			RestartGame();
 			p = ProgressionManager.Instance;
 			Assert.Equal(new[] { 0, 0, 3, 5, 0 }, new[] { p.GoldCoin, p.BestScore, p.QuitCount, p.RestartCount, p.ReviveCount });
-			Assert.True(p.ShowIntroSequence);
+			Assert.True(p.ShowIntroSequence && !p.RateThisAppDone);
 			Assert.Empty(p.TutorialInfoData);
 		}
 
@@ -52,6 +52,10 @@ namespace Game.Tests.Progress
 			SaveGameManager.Instance.Register("Other", r => DravatroSerializer<string>.Read(r, ref token), w => DravatroSerializer<string>.Write(w, token), () => token = "");
 			token = "paused";
 			EngineHost.ApplicationPause(true);
+			Assert.Contains("paused", File.ReadAllText(SaveGameManager.FilePath));
+			// And when it quits.
+			token = "quit";
+			EngineHost.ApplicationQuit();
 
 			// Saved again in a session where its owner never registers, the block stays.
 			RestartGame();
@@ -59,8 +63,11 @@ namespace Game.Tests.Progress
 			RestartGame();
 			string loaded = null;
 			SaveGameManager.Instance.Register("Other", r => DravatroSerializer<string>.Read(r, ref loaded), w => { }, () => { });
-			Assert.Equal("paused", loaded);
+			Assert.Equal("quit", loaded);
 			Assert.Equal(5, ProgressionManager.Instance.GoldCoin);
+			// A block too short for its owner is reset.
+			SaveGameManager.Instance.Register("Other", r => { r.ReadString(); r.ReadString(); }, w => { }, () => loaded = "reset");
+			Assert.Equal("reset", loaded);
 
 			File.WriteAllBytes(SaveGameManager.FilePath, new byte[] { 9, 0, 0, 0, 1 });
 			RestartGame();

@@ -84,6 +84,10 @@ namespace Game.Tests.Progress
 			Tap(urumi);
 			Assert.Equal(State.active, urumi.GetPanelState());
 			Assert.False(PowerupManager.Instance.IsUrumiActive);
+			// Selecting another item turns a waiting confirmation back.
+			Tap(urumi);
+			Tap(panels[(int)Item.HealthPack]);
+			Assert.Equal(State.active, urumi.GetPanelState());
 
 			RestartGame();
 			Assert.Equal(50, ProgressionManager.Instance.GoldCoin);
@@ -98,11 +102,13 @@ namespace Game.Tests.Progress
 			ProgressionManager.Instance.GoldCoin = shop.m_BowPrice - 1;
 			Assert.False(shop.Buy(Item.Bow));
 			Assert.False(shop.Buy(Item.FireArrow));
-			ProgressionManager.Instance.GoldCoin = shop.m_BowPrice + shop.m_UrumiPrice;
+			// Each item costs the price its panel shows.
+			ProgressionManager.Instance.GoldCoin = shop.m_BowPrice + shop.m_UrumiPrice + shop.m_HealtPackPrice + shop.m_FireArrowPrice + shop.m_BoostSuperAttackPrice;
 			Assert.False(shop.Buy(Item.BoostSuperAttack));
 			Assert.True(shop.Buy(Item.Bow));
 			Assert.False(shop.Buy(Item.Bow));
-			Assert.True(shop.Buy(Item.Urumi));
+			foreach (Item item in new[] { Item.Urumi, Item.HealthPack, Item.FireArrow, Item.BoostSuperAttack })
+				Assert.True(shop.Buy(item));
 			Assert.Equal(0, ProgressionManager.Instance.GoldCoin);
 		}
 	}

@@ -112,7 +112,7 @@ namespace Game.Tests
             hero.PlayerHit(HeroAttackZone.AttackType.Melee, 75);
             Assert.Equal(0.25f, hud.m_HealthMeter.value, 3);
             Assert.True(hud.m_PlayingLowHealth);
-            Assert.True(audio.IsPlaying(AudioID_Global.mu_low_health_loop));
+            Assert.True(audio.IsPlaying(AudioID_Global.mu_low_health_loop) && audio.IsPlaying(AudioID_Global.ui_low_healt));
             Assert.False(audio.IsPlaying(AudioID_Global.mu_game));
             // Leaving the chest room picks the music by the HUD's flag.
             audio.Stop(AudioID_Global.mu_low_health_loop);
@@ -133,6 +133,12 @@ namespace Game.Tests
             Host.Step(1);
             ((PausePopup)WindowsManager.Instance.GetWindow(WindowID.ID.PausePopup)).OnClick_Resume();
             Assert.False(hud.m_PauseBtnAnimator.GetBool("Paused"));
+
+            // Dying while low ends the low-health loop and brings no game music back.
+            hero.UpdatePlayerHealth(-50);
+            Assert.True(hud.m_PlayingLowHealth);
+            hero.UpdatePlayerHealth(-100);
+            Assert.False(audio.IsPlaying(AudioID_Global.mu_low_health_loop) || audio.IsPlaying(AudioID_Global.mu_game));
         }
 
         [Fact]
@@ -225,6 +231,9 @@ namespace Game.Tests
             Assert.Equal(gold + 7 + (int)(score * ScoreManager.Instance.m_ScoreToCoinsConversion), ProgressionManager.Instance.GoldCoin);
             Assert.NotNull(WindowsManager.Instance.GetWindow(WindowID.ID.LoadingWindow));
             Assert.Null(WindowsManager.Instance.GetWindow(WindowID.ID.HUDWindow));
+            // Gameplay reloads only once the loading window is shown.
+            Host.Step(1);
+            Assert.Equal("Navigation", EngineHost.LoadedLevelName);
             Host.Seconds(1f);
             Assert.True(gm == null);
             Assert.NotNull(WindowsManager.Instance.GetWindow(WindowID.ID.StartLevelPopup));
@@ -252,7 +261,7 @@ namespace Game.Tests
             Host.Seconds(1f);
             Assert.True(result == null);
             Assert.True(GameplayManager.Instance == null);
-            Assert.NotNull(WindowsManager.Instance.GetWindow(WindowID.ID.MainMenuWindow));
+            Assert.Same(WindowsManager.Instance.transform.Find("Windows_0"), WindowsManager.Instance.GetWindow(WindowID.ID.MainMenuWindow).transform.parent);
             Assert.Null(WindowsManager.Instance.GetWindow(WindowID.ID.LoadingWindow));
             Assert.Equal(WindowID.ID.None, LoadingWindow.m_NextWindow);
             Assert.Equal(1f, Time.timeScale);
