@@ -13,6 +13,8 @@ namespace Game.Tests
         protected EngineTest()
         {
             EngineHost.Reset();
+            // Every test draws the same random numbers, whatever ran before it.
+            UnityEngine.Random.InitState(1);
             // The loading window's statics outlive a scene, as in Unity: a test starts with none pending.
             LoadingWindow.m_AsyncOperation = null;
             LoadingWindow.m_NextScene = DaltaZo.SceneID.ID.None;

@@ -14,7 +14,6 @@ namespace Game.Tests.Progress
 		public ProgressRunTests()
 		{
 			Host.Reset();
-			UnityEngine.Random.InitState(1);
 		}
 
 		public override void Dispose()
