@@ -20,14 +20,9 @@ public class LocalizationManager : Singleton<LocalizationManager>
 		if( m_Strings == null )
 		{
 			m_Strings = new Dictionary<string, string>();
-			TextAsset file = Resources.Load<TextAsset>( "Strings" );
-			foreach( string line in file.text.Split( '\n' ) )
+			foreach( KeyValuePair<string, string> entry in PluginPlatformData.ReadKeyValues( "Strings" ) )
 			{
-				int eq = line.IndexOf( '=' );
-				if( eq > 0 && !line.StartsWith( "#" ) )
-				{
-					m_Strings[line.Substring( 0, eq ).Trim()] = line.Substring( eq + 1 ).Trim().Replace( "\\n", "\n" );
-				}
+				m_Strings[entry.Key] = entry.Value.Replace( "\\n", "\n" );
 			}
 		}
 		string text;

@@ -38,19 +38,28 @@ public class PluginPlatformData : Singleton<PluginPlatformData>
 		{
 			if (m_Data == null)
 			{
-				m_Data = new Dictionary<string, string>();
-				TextAsset file = Resources.Load<TextAsset>("PluginPlatformData");
-				foreach (string raw in file.text.Split('\n'))
-				{
-					string line = raw.Trim();
-					int eq = line.IndexOf('=');
-					if (eq > 0 && !line.StartsWith("#"))
-					{
-						m_Data[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
-					}
-				}
+				m_Data = ReadKeyValues("PluginPlatformData");
 			}
 			return m_Data;
 		}
+	}
+
+	/// <summary>
+	/// The "key=value" lines of a text resource (lines starting with # are comments); the strings
+	/// file has the same form.
+	/// </summary>
+	internal static Dictionary<string, string> ReadKeyValues(string i_Resource)
+	{
+		Dictionary<string, string> values = new Dictionary<string, string>();
+		foreach (string raw in Resources.Load<TextAsset>(i_Resource).text.Split('\n'))
+		{
+			string line = raw.Trim();
+			int eq = line.IndexOf('=');
+			if (eq > 0 && !line.StartsWith("#"))
+			{
+				values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+			}
+		}
+		return values;
 	}
 }
