@@ -224,6 +224,7 @@ namespace UnityEngine
 			Screen.Reset();
 			Physics2D.Reset();
 			Input.EndFrame();
+			Input.SetAttitude(Quaternion.identity);
 			Resources.Reset();
 			Input.multiTouchEnabled = true;
 			Application.persistentDataPath = null;

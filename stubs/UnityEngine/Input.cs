@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input, KeyCode and Gyroscope (engine absent here): no device input; touches and keys come from the host.
+// Stand-in for Unity's UnityEngine.Input, KeyCode and Gyroscope (engine absent here): no device input; touches, keys and the gyroscope's pose come from the host.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +32,12 @@ namespace UnityEngine
 			return s_KeysDown.Contains(key);
 		}
 
+		// The host gives the device's pose (identity is the pose at rest); it holds until the host gives another.
+		public static void SetAttitude(Quaternion attitude)
+		{
+			s_Gyro.m_Attitude = attitude;
+		}
+
 		internal static void EndFrame()
 		{
 			s_KeysDown.Clear();
@@ -40,9 +46,11 @@ namespace UnityEngine
 
 	public class Gyroscope
 	{
+		internal Quaternion m_Attitude = Quaternion.identity;
+
 		public Quaternion attitude
 		{
-			get { return Quaternion.identity; }
+			get { return m_Attitude; }
 		}
 	}
 }

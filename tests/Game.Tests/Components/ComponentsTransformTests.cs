@@ -124,9 +124,11 @@ namespace Game.Tests.Components
         public void VideoCamManagerPitchesTheGyroAttitudeThenRolls()
         {
             Transform cam = new GameObject("VideoCam", typeof(VideoCamManager)).transform;
+            // The device rolled by 90 undoes the -90 roll: only the pitch of 90 is left, right stays right and
+            // forward goes down (at rest, right would go to back).
+            Input.SetAttitude(Quaternion.Euler(0f, 0f, 90f));
             Frames(1);
-            // Gyro at rest: pitch 90 after a -90 roll sends right to back and forward to down.
-            Assert.True(cam.rotation * Vector3.right == new Vector3(0f, 0f, -1f));
+            Assert.True(cam.rotation * Vector3.right == Vector3.right);
             Assert.True(cam.rotation * Vector3.forward == new Vector3(0f, -1f, 0f));
         }
 
