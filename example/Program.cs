@@ -1,10 +1,13 @@
-// The start: loads the Gameplay scene on the stand-in engine and plays the engine's and the player's part of a run,
-// printing one line per game second and each notable event. Exits 1 on any exception the engine counted.
+// The start: loads the launcher on the stand-in engine, goes to the main menu and plays the engine's and the player's
+// part through the menu's windows and a run, printing each step, one line per game second of the run and each notable
+// event. Exits 1 on any exception the engine counted, 2 unless the main menu is reached again at the end.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using DaltaZo;
 
 public static class Program
@@ -12,8 +15,8 @@ public static class Program
 	const int MaxFrames = 60 * 240;
 
 	static int s_Kills, s_Fought, s_Chests, s_Hits, s_Deaths, s_Shots, s_Supers;
-	static bool s_Paused, s_Revived, s_Restarted, s_GiveUp, s_Done;
-	static float s_LastTap = -1f, s_Since, s_RestartTime = -1f;
+	static bool s_Paused, s_Revived, s_Restarted, s_GiveUp, s_Quit, s_Done;
+	static float s_LastTap = -1f, s_Since, s_RestartTime = -1f, s_RunStart;
 	static int s_Second = -1, s_LastArrows;
 	static float s_LastHealth;
 	static string s_LastState = "";
@@ -37,19 +40,26 @@ public static class Program
 				Print("rate this app: declined");
 			}
 		};
-		GameplayScene.Load();
+		LauncherScene.Load();
+		GameplayScene.Register();
 
-		// The player's save: gold earned earlier, spent in the shop on the bow and the urumi.
+		// The player's save: gold earned earlier, to spend in the shop.
 		ProgressionManager.Instance.GoldCoin += 1500;
-		bool bow = PowerupManager.Instance.Buy(ShopManager.ShopItemType.Bow);
-		bool urumi = PowerupManager.Instance.Buy(ShopManager.ShopItemType.Urumi);
-		Print("save: bow " + (bow ? "owned" : "not owned") + ", urumi " + (urumi ? "owned" : "not owned"));
+		Print("launcher: " + ProgressionManager.Instance.GoldCoin + " gold in the save");
+		WindowsManager.Instance.PushWindow(WindowID.ID.BackgroundWindow);
+		((BackgroundWindow)Open(WindowID.ID.BackgroundWindow)).FadeIn(WindowID.ID.MainMenuWindow);
+		Menu();
 
 		for (int frame = 0; frame < MaxFrames && !s_Done; frame++)
 		{
 			Host.Step();
 			Report();
 			Play();
+			if (s_Quit && Open(WindowID.ID.MainMenuWindow) != null)
+			{
+				s_Done = true;
+				Print("main menu again (scene " + EngineHost.LoadedLevelName + ")");
+			}
 		}
 		Directory.Delete(Application.persistentDataPath, true);
 		Print(string.Format("run over: {0} kills, {1} chests, {2} hits, {3} deaths, {4} arrows shot, {5} super attacks, revived {6}, restarted {7}; {8} exceptions",
@@ -179,7 +189,7 @@ public static class Program
 			return;
 		}
 		Hero hero = Hero.Instance;
-		Window popup = Open(WindowID.ID.StartLevelPopup) ?? Open(WindowID.ID.TutorialPopup) ?? Open(WindowID.ID.PausePopup) ?? Open(WindowID.ID.ResultPopup);
+		Window popup = Open(WindowID.ID.StartLevelPopup) ?? Open(WindowID.ID.TutorialPopup) ?? Open(WindowID.ID.ConfirmationPopup) ?? Open(WindowID.ID.PausePopup) ?? Open(WindowID.ID.ResultPopup);
 		if (popup != s_Popup)
 		{
 			s_Popup = popup;
@@ -207,9 +217,15 @@ public static class Program
 			{
 				s_RestartTime = Time.time;
 			}
-			s_Done = Time.time - s_RestartTime > 6f;
+			if (!s_Quit && Time.time - s_RestartTime > 6f)
+			{
+				s_Quit = true;
+				Print("pause pressed");
+				HUDWindow.Instance.OnClick_Pause();
+				return;
+			}
 		}
-		if (!s_Paused && Time.time > 16f)
+		if (!s_Paused && Time.time - s_RunStart > 16f)
 		{
 			s_Paused = true;
 			Print("application paused and resumed");
@@ -262,11 +278,145 @@ public static class Program
 				result.OnClick_Retry();
 			}
 		}
+		else if (popup is ConfirmationPopup)
+		{
+			Print("yes pressed: \"" + ((ConfirmationPopup)popup).m_TitleLabel.text + "\"");
+			((ConfirmationPopup)popup).OnClick_Accept();
+		}
+		else if (s_Quit)
+		{
+			Print("quit pressed");
+			((PausePopup)popup).OnClick_Quit();
+		}
 		else
 		{
 			Print("resume pressed");
 			((PausePopup)popup).OnClick_Resume();
 		}
+	}
+
+	// ---- the menus, through their buttons
+
+	// Steps until the window is open and shown (its fade in done).
+	static T Wait<T>(WindowID.ID id) where T : Window
+	{
+		for (int i = 0; i < 600 && Open(id) == null; i++)
+		{
+			Host.Step();
+		}
+		Host.Seconds(0.5f);
+		return (T)Open(id);
+	}
+
+	// A ButtonMultiple pressed and released where it was pressed.
+	static void Click(ButtonMultiple button)
+	{
+		PointerEventData e = new PointerEventData();
+		button.OnPointerDown(e);
+		button.OnPointerUp(e);
+		Host.Seconds(0.4f);
+	}
+
+	static string OnOff(bool on)
+	{
+		return on ? "on" : "off";
+	}
+
+	static void Menu()
+	{
+		MainMenuWindow menu = Wait<MainMenuWindow>(WindowID.ID.MainMenuWindow);
+		Print(string.Format("main menu (scene {0}): {1}, {2}, {3}, {4}, Facebook {5}", EngineHost.LoadedLevelName, menu.m_LabelBtnPlay.text,
+			menu.m_LabelBtnSettings.text, menu.m_LabelBtnChallenge.text, menu.m_LabelBtnShop.text, menu.m_FacebookLabel.text));
+
+		// Settings: the toggles, help, credits, the Facebook login and logout.
+		menu.OnClick_Settings();
+		OptionPopup options = Wait<OptionPopup>(WindowID.ID.OptionPopup);
+		OptionsManager opt = OptionsManager.Instance;
+		for (int i = 0; i < 2; i++)
+		{
+			options.OnClick_Sound();
+			options.OnClick_Music();
+			options.OnClick_Gore();
+			Print(string.Format("settings: sound {0}, music {1}, gore {2} (icons: sound {3})", OnOff(opt.SoundsActive), OnOff(opt.MusicActive),
+				OnOff(opt.GoreActive), OnOff(options.m_SoundActive.activeSelf)));
+		}
+		options.OnClick_Help();
+		HelpPopup help = Wait<HelpPopup>(WindowID.ID.HelpPopup);
+		Print("help: " + help.m_ParentPanels.childCount + " pages");
+		ScrollRect scroll = help.m_ScrollRectHelper.ScrollRect;
+		PointerEventData drag = new PointerEventData { button = PointerEventData.InputButton.Left, pressPosition = new Vector2(300f, 150f), position = new Vector2(300f, 150f) };
+		help.m_ScrollRectHelper.OnBeginDrag(drag);
+		scroll.OnBeginDrag(drag);
+		for (int i = 0; i <= 6; i++)
+		{
+			// The finger moves left, then holds still before it lifts.
+			drag.delta = new Vector2(i < 6 ? -50f : 0f, 0f);
+			drag.position += drag.delta;
+			scroll.OnDrag(drag);
+			Host.Step();
+		}
+		help.m_ScrollRectHelper.OnEndDrag(drag);
+		scroll.OnEndDrag(drag);
+		Host.Seconds(2f);
+		Print("help: page dragged to page " + (help.m_ScrollRectHelper.CurrentPanel + 1) + ", dot " + Dot(help) + " lit");
+		help.OnClick_OK();
+		Host.Seconds(0.5f);
+		Print("help: OK, main menu in front " + (Open(WindowID.ID.MainMenuWindow) == menu));
+		options.OnClick_Credits();
+		CreditsWindow credits = Wait<CreditsWindow>(WindowID.ID.CreditsWindow);
+		Host.Seconds(2f);
+		Print("credits: scrolled " + ((RectTransform)credits.m_Scroller.transform).anchoredPosition.y.ToString("F0"));
+		credits.OnClick_Back();
+		Host.Step();
+		Print("credits: back, closed " + (Open(WindowID.ID.CreditsWindow) == null));
+		for (int i = 0; i < 2; i++)
+		{
+			options.OnClick_Facebook();
+			Host.Step();
+			Print("facebook: logged in " + FacebookManager.Instance.IsUserLoggedIn() + ", settings label " + options.m_FacebookLabel.text + ", menu label " + menu.m_FacebookLabel.text);
+		}
+		options.OnClick_OK();
+		Host.Step();
+
+		// The challenge list: share (a login first, as the player is logged out), then OK.
+		menu.OnClick_Challenge();
+		ChallengePopup challenges = Wait<ChallengePopup>(WindowID.ID.ChallengePopup);
+		ChallengePanel[] panels = challenges.mGrid.GetComponentsInChildren<ChallengePanel>();
+		Print("challenges: " + panels.Length + " listed, current \"" + panels[ChallengeManager.Instance.m_ChallengeComplete].m_Name.text + "\" " + panels[ChallengeManager.Instance.m_ChallengeComplete].m_Amount.text);
+		for (int i = 0; i < 2; i++)
+		{
+			Click(challenges.m_FacebookBtn);
+			Print("challenges: share pressed, logged in " + FacebookManager.Instance.IsUserLoggedIn() + ", share button disabled " + challenges.m_FacebookBtn.disabled);
+		}
+		challenges.OnClick_OK();
+		Host.Step();
+
+		// The shop: the bow and the urumi from the save's gold, then a health pack with none left.
+		menu.OnClick_Shop();
+		ShopWindow shop = Wait<ShopWindow>(WindowID.ID.ShopWindow);
+		ShopItemPanel[] items = shop.GetComponentsInChildren<ShopItemPanel>();
+		foreach (ShopManager.ShopItemType item in new[] { ShopManager.ShopItemType.Bow, ShopManager.ShopItemType.Urumi, ShopManager.ShopItemType.HealthPack })
+		{
+			ShopItemPanel panel = items[(int)item];
+			Click(panel.GetComponent<ButtonMultiple>());
+			string asked = panel.m_LabelDescription.text;
+			Click(panel.GetComponent<ButtonMultiple>());
+			Print(string.Format("shop: {0} for {1}: \"{2}\" -> {3}, gold {4}", panel.m_LabelTitle[0].text, panel.m_LabelCoins[0].text, asked,
+				panel.GetPanelState(), shop.m_LabelGold.text));
+		}
+		Print("shop: bow " + (PowerupManager.Instance.IsBowActive ? "owned" : "not owned") + ", urumi " + (PowerupManager.Instance.IsUrumiActive ? "owned" : "not owned"));
+		shop.OnClick_Back();
+		Host.Step();
+		Print("shop: back, closed " + (Open(WindowID.ID.ShopWindow) == null));
+
+		Print("play pressed");
+		menu.OnClick_Play();
+		s_RunStart = Time.time;
+	}
+
+	static int Dot(HelpPopup help)
+	{
+		return Array.FindIndex(help.m_Dots, d => d.sprite == help.m_SpriteDot_ACTIVE) + 1;
 	}
 
 	static void Fight(Hero hero)

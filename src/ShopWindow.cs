@@ -80,4 +80,9 @@ public class ShopWindow : Window
 		}
 		m_LabelGold.text = ProgressionManager.Instance.GoldCoin.ToString();
 	}
+
+	public void OnClick_Back()
+	{
+		CloseWindow(false);
+	}
 }

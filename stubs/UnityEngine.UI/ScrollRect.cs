@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.ScrollRect (engine absent here): content moves by drags and inertia, clamped to its bounds.
-using System.Collections.Generic;
+// Stand-in for Unity's UnityEngine.UI.ScrollRect (engine absent here): content moves by drags and inertia, clamped to its bounds; a linked horizontal scrollbar follows.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -7,19 +6,8 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public class ScrollRectEvent
+        public class ScrollRectEvent : UnityEvent<Vector2>
         {
-            List<UnityAction<Vector2>> m_Calls = new List<UnityAction<Vector2>>();
-
-            public void AddListener(UnityAction<Vector2> call) { m_Calls.Add(call); }
-
-            internal void Invoke(Vector2 value)
-            {
-                foreach (UnityAction<Vector2> call in m_Calls.ToArray())
-                {
-                    call(value);
-                }
-            }
         }
 
         Vector2 m_Normalized;
@@ -33,6 +21,8 @@ namespace UnityEngine.UI
         float decelerationRate { get; set; } = 0.135f;
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+        // Linked scrollbar: its value follows the horizontal normalized position.
+        public Scrollbar horizontalScrollbar { get; set; }
 
         // 0 is the left (bottom) end and 1 the right (top) end. While the content is larger than the view,
         // the position follows the content's anchoredPosition; otherwise the value set is kept.
@@ -108,6 +98,10 @@ namespace UnityEngine.UI
             if (now != m_PrevNormalized)
             {
                 m_PrevNormalized = now;
+                if (horizontalScrollbar != null)
+                {
+                    horizontalScrollbar.value = now.x;
+                }
                 onValueChanged.Invoke(now);
             }
         }

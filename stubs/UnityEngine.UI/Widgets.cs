@@ -1,4 +1,6 @@
-// Stand-in for Unity's UnityEngine.UI widgets Image, Text, Slider, Scrollbar (engine absent here): they keep their values.
+// Stand-in for Unity's UnityEngine.UI widgets Image, Text, Slider, Scrollbar (engine absent here): they keep their values; a scrollbar raises its change.
+using UnityEngine.Events;
+
 namespace UnityEngine.UI
 {
     public class Image : MonoBehaviour
@@ -32,12 +34,28 @@ namespace UnityEngine.UI
 
     public class Scrollbar : MonoBehaviour
     {
+        [System.Serializable]
+        public class ScrollEvent : UnityEvent<float>
+        {
+        }
+
         float m_Value;
 
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+
+        // A change of value raises onValueChanged.
         public float value
         {
             get { return m_Value; }
-            set { m_Value = Mathf.Clamp01(value); }
+            set
+            {
+                float v = Mathf.Clamp01(value);
+                if (v != m_Value)
+                {
+                    m_Value = v;
+                    onValueChanged.Invoke(v);
+                }
+            }
         }
     }
 }

@@ -111,5 +111,15 @@ namespace Game.Tests.Progress
 				Assert.True(shop.Buy(item));
 			Assert.Equal(0, ProgressionManager.Instance.GoldCoin);
 		}
+
+		[Fact]
+		public void BackClosesTheShop()
+		{
+			ShopWindow shop = OpenShop();
+			shop.OnClick_Back();
+			Assert.Null(WindowsManager.Instance.GetWindow(WindowID.ID.ShopWindow));
+			Frames(1);
+			Assert.True(shop == null);
+		}
 	}
 }

@@ -45,7 +45,7 @@ namespace Game.Tests
 
         static GameObject MainMenu()
         {
-            return Prefab<MainMenuWindow>((w, go) => w.m_FacebookLabel = Label(go, "Facebook"));
+            return Challenges.ChallengesPopupTests.Prefab<MainMenuWindow>().gameObject;
         }
 
         static Sprite[] Sprites(Image[] dots)
@@ -89,7 +89,8 @@ namespace Game.Tests
                         m_IdDescription = new[] { "id_Help" + (i + 1) + "_Description_1", "id_Help" + (i + 1) + "_Description_2" } };
                 w.m_ScrollRectHelper = helper;
                 w.m_ParentPanels = sr.content;
-                w.m_Scrollbar = Child(go, "Scrollbar").AddComponent<Scrollbar>();
+                w.m_Scrollbar = sr.horizontalScrollbar = Child(go, "Scrollbar").AddComponent<Scrollbar>();
+                w.m_Scrollbar.onValueChanged.AddPersistentListener(w, "OnScrollChange");
                 w.m_Panel = page;
                 w.m_Title = Label(go, "Title");
                 w.m_Dots = new[] { Child(go, "D0").AddComponent<Image>(), Child(go, "D1").AddComponent<Image>(), Child(go, "D2").AddComponent<Image>() };
@@ -124,9 +125,7 @@ namespace Game.Tests
             Assert.Equal(0.5f, sr.horizontalNormalizedPosition, 3);
             Assert.Equal(1, helper.CurrentPanel);
             Assert.Equal(new[] { off, on, off }, Sprites(dots));
-            // Its own dots follow its scrollbar (linked to the scroll rect).
-            popup.m_Scrollbar.value = sr.horizontalNormalizedPosition;
-            popup.OnScrollChange();
+            // Its own dots follow its scrollbar, linked to the scroll rect.
             Assert.Equal(new[] { off, on, off }, Sprites(popup.m_Dots));
 
             // OK goes back to the main menu.
@@ -229,6 +228,34 @@ namespace Game.Tests
             Assert.True(LoadingWindow.m_AsyncOperation.isDone);
             Assert.NotNull(wm.GetWindow(WindowID.ID.MainMenuWindow));
             Assert.Same(canvas, wm.GetWindow(WindowID.ID.MainMenuWindow).transform.parent);
+        }
+
+        [Fact]
+        public void MainMenuButtonsOpenTheirWindowsAndPlayStartsARun()
+        {
+            LauncherScene.Load();
+            GameplayScene.Register(false);
+            WindowsManager wm = WindowsManager.Instance;
+            wm.PushWindow(WindowID.ID.BackgroundWindow);
+            ((BackgroundWindow)wm.GetWindow(WindowID.ID.BackgroundWindow)).FadeIn(WindowID.ID.MainMenuWindow);
+            Seconds(0.5f);
+            MainMenuWindow menu = (MainMenuWindow)wm.GetWindow(WindowID.ID.MainMenuWindow);
+            Assert.Equal("Navigation", EngineHost.LoadedLevelName);
+            Assert.Equal(new[] { "Play", "Settings", "Challenges", "Shop" },
+                new[] { menu.m_LabelBtnPlay.text, menu.m_LabelBtnSettings.text, menu.m_LabelBtnChallenge.text, menu.m_LabelBtnShop.text });
+
+            menu.OnClick_Settings();
+            menu.OnClick_Challenge();
+            menu.OnClick_Shop();
+            Assert.Equal("Popups_0", wm.GetWindow(WindowID.ID.OptionPopup).transform.parent.name);
+            Assert.True(wm.GetWindow(WindowID.ID.ChallengePopup) is ChallengePopup && wm.GetWindow(WindowID.ID.ShopWindow) is ShopWindow);
+
+            // Play: the menu closes and the loading window loads the Gameplay scene, whose start popup opens.
+            menu.OnClick_Play();
+            Seconds(1f);
+            Assert.Equal(GameplayScene.Name, EngineHost.LoadedLevelName);
+            Assert.True(menu == null);
+            Assert.NotNull(wm.GetWindow(WindowID.ID.StartLevelPopup));
         }
     }
 }
