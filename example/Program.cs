@@ -19,6 +19,7 @@ public static class Program
 	static string s_LastState = "";
 	static HashSet<BaseEnemy> s_Dead = new HashSet<BaseEnemy>();
 	static HashSet<Chest> s_Opened = new HashSet<Chest>();
+	static HashSet<ChestReward> s_Icons = new HashSet<ChestReward>();
 	static HashSet<BaseEnemy> s_ShotAt = new HashSet<BaseEnemy>();
 	static Window s_Popup, s_Challenge;
 	static GameplayManager s_Gameplay;
@@ -156,6 +157,15 @@ public static class Program
 				Print("chest: " + chest.m_ChestInfo.m_Amount + " " + chest.m_ChestInfo.m_Type);
 			}
 		}
+		HashSet<ChestReward> icons = new HashSet<ChestReward>(UnityEngine.Object.FindObjectsOfType<ChestReward>());
+		foreach (ChestReward icon in icons)
+		{
+			if (!s_Icons.Contains(icon))
+			{
+				Print("chest icon: " + icon.GetComponentInChildren<UnityEngine.UI.Image>().sprite.name + " on " + icon.transform.parent.name);
+			}
+		}
+		s_Icons = icons;
 		if (hero.CurrentPlayerHealth < s_LastHealth && !hero.IsDead)
 		{
 			s_Hits++;

@@ -45,16 +45,6 @@ public class Chest : MonoBehaviour
         m_Collider = GetComponent<BoxCollider2D>();
     }
 
-    private void Start()
-    {
-        Initialize();
-    }
-
-    private void PoolOnStart()
-    {
-        Initialize();
-    }
-
     private void Initialize()
     {
         m_Collider.enabled = true;
@@ -89,6 +79,16 @@ public class Chest : MonoBehaviour
         if (m_ChestInfo.m_RandomAmount)
         {
             m_ChestInfo.m_Amount = ChestManager.Instance.GetRandomAmount(m_ChestInfo.m_Type);
+        }
+
+        // The type is resolved, so its icon can track the chest on the HUD canvas (none before the
+        // canvas exists).
+        GameObject windows = GameObject.Find("Windows_0");
+        if (windows != null)
+        {
+            GameObject reward = PoolManager.Instance.GetObjectForType("ChestReward", false);
+            reward.transform.SetParent(windows.transform, false);
+            reward.GetComponent<ChestReward>().SetupReward(this);
         }
     }
 
@@ -125,12 +125,13 @@ public class Chest : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps a reference to i_Info. Type and amount are resolved only in Initialize.
+    /// Keeps a reference to i_Info and resolves its type and amount in Initialize.
     /// </summary>
     public void SetupChestInfo(ChestInfo i_Info)
     {
         m_ChestSprite[(int)ChestState.Closed].SetActive(true);
         m_ChestInfo = i_Info;
+        Initialize();
     }
 
     /// <summary>
@@ -150,7 +151,6 @@ public class Chest : MonoBehaviour
         // Disabling the collider stops a second trigger entry from granting the reward again.
         m_Collider.enabled = false;
 
-        // A type still set to Random matches no case, so the sprites swap but nothing is granted.
         switch (m_ChestInfo.m_Type)
         {
             case RewardType.Arrow:

@@ -48,9 +48,9 @@ public class ChestReward : MonoBehaviour
 
     private void UpdatePosition()
     {
-        // Unity's null check is also true for a destroyed chest, which sends the icon back to the
-        // pool.
-        if (m_Chest == null)
+        // A destroyed chest (Unity's null check) or one taken back into its pool sends the icon back
+        // to the pool.
+        if (m_Chest == null || !m_Chest.gameObject.activeInHierarchy)
         {
             DestroyChestReward();
             return;

@@ -77,9 +77,43 @@ namespace Game.Tests.Play
 		}
 
 		[Fact]
+		public void AChestTakenAgain_GrantsTheRewardItsRandomInfoResolved()
+		{
+			Run();
+			Hero.PlayerHit(HeroAttackZone.AttackType.Melee, 20);
+			Chest chest = PoolManager.Instance.GetObjectForType("Chest", false).GetComponent<Chest>();
+			chest.SetupChestInfo(new Chest.ChestInfo());
+			PoolManager.Instance.PoolObject(chest.gameObject);
+			Assert.Same(chest, PoolManager.Instance.GetObjectForType("Chest", false).GetComponent<Chest>());
+			Chest.ChestInfo info = new Chest.ChestInfo();
+			chest.SetupChestInfo(info);
+			GameplayManager game = GameplayManager.Instance;
+			float before = game.m_GoldCollected + game.m_ArrowAmount + Hero.CurrentPlayerHealth;
+			chest.Open();
+			Assert.NotEqual(Chest.RewardType.Random, info.m_Type);
+			Assert.InRange(info.m_Amount, 1, 50);
+			Assert.Equal(before + info.m_Amount, game.m_GoldCollected + game.m_ArrowAmount + Hero.CurrentPlayerHealth);
+		}
+
+		[Fact]
+		public void AChestsIcon_ShowsItsRewardOnTheHud_AndIsPooledWhenTheChestIs()
+		{
+			Run();
+			GameObject chest = PoolManager.Instance.GetObjectForType("Chest", false);
+			chest.GetComponent<Chest>().SetupChestInfo(new Chest.ChestInfo { m_Type = Chest.RewardType.Coin, m_Amount = 7 });
+			ChestReward icon = Assert.Single(Object.FindObjectsOfType<ChestReward>());
+			Assert.Equal("Windows_0", icon.transform.parent.name);
+			Assert.Equal("CoinIcon", icon.GetComponentInChildren<UnityEngine.UI.Image>().sprite.name);
+			PoolManager.Instance.PoolObject(chest);
+			Host.Step();
+			Assert.Same(icon.gameObject, PoolManager.Instance.GetObjectForType("ChestReward", true));
+		}
+
+		[Fact]
 		public void TheChestRoom_PlaysItsMusicInside_AndTheGameMusicAfter()
 		{
 			Run(false, 12);
+			Hero.PlayerHit(HeroAttackZone.AttackType.Melee, 20);
 			Assert.True(AudioManager.Instance.IsPlaying(AudioID_Global.mu_game));
 			for (int i = 0; i < 600 && !AudioManager.Instance.IsPlaying(AudioID_Global.mu_chest); i++)
 				Host.Step();
@@ -88,7 +122,7 @@ namespace Game.Tests.Play
 			for (int i = 0; i < 600 && AudioManager.Instance.IsPlaying(AudioID_Global.mu_chest); i++)
 				Host.Step();
 			Assert.True(AudioManager.Instance.IsPlaying(AudioID_Global.mu_game));
-			Assert.True(GameplayManager.Instance.m_GoldCollected > 0 || GameplayManager.Instance.m_ArrowAmount > 50 || Hero.CurrentPlayerHealth > 100f);
+			Assert.True(GameplayManager.Instance.m_GoldCollected > 0 || GameplayManager.Instance.m_ArrowAmount > 50 || Hero.CurrentPlayerHealth > 80f);
 		}
 	}
 }
