@@ -25,6 +25,13 @@ public static class Host
 		("fx*", 0.5f, "EventAnimEnd"),
 	};
 
+	// A looping clip: while the animator's bool is on and the trigger that leaves it is not set, its event every that
+	// many seconds of the animator's time.
+	static readonly (string on, string off, float period, string method)[] s_Loops =
+	{
+		("Run", "Death", 0.3f, "OnFootstep"),
+	};
+
 	sealed class Pending
 	{
 		public Animator m_Animator;
@@ -35,6 +42,7 @@ public static class Host
 
 	static List<Pending> s_Pending = new List<Pending>();
 	static Dictionary<Animator, int> s_Seen = new Dictionary<Animator, int>();
+	static Dictionary<(Animator, string), float> s_Looped = new Dictionary<(Animator, string), float>();
 
 	// Called for each event sent (target, method), e.g. to print it.
 	public static Action<GameObject, string> OnEvent;
@@ -43,6 +51,7 @@ public static class Host
 	{
 		s_Pending.Clear();
 		s_Seen.Clear();
+		s_Looped.Clear();
 		s_Intros.Clear();
 		AndroidJavaClass.calls.Clear();
 		OnEvent = null;
@@ -118,6 +127,22 @@ public static class Host
 				}
 			}
 			s_Seen[anim] = fired.Count;
+			foreach (var loop in s_Loops)
+			{
+				float played;
+				s_Looped.TryGetValue((anim, loop.method), out played);
+				played = anim.GetBool(loop.on) && !anim.IsTriggerSet(loop.off) ? played + Delta(anim) : 0f;
+				if (played >= loop.period)
+				{
+					played -= loop.period;
+					GameObject target = Receiver(anim.transform, loop.method);
+					if (target != null)
+					{
+						Send(target, loop.method);
+					}
+				}
+				s_Looped[(anim, loop.method)] = played;
+			}
 		}
 		foreach (Pending p in s_Pending.ToArray())
 		{
@@ -126,13 +151,19 @@ public static class Host
 				s_Pending.Remove(p);
 				continue;
 			}
-			p.m_Left -= (p.m_Animator.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * p.m_Animator.speed;
+			p.m_Left -= Delta(p.m_Animator);
 			if (p.m_Left <= 0f)
 			{
 				s_Pending.Remove(p);
 				Send(p.m_Target, p.m_Method);
 			}
 		}
+	}
+
+	// The animator's time this frame.
+	static float Delta(Animator anim)
+	{
+		return (anim.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * anim.speed;
 	}
 
 	static void Send(GameObject target, string method, object arg = null)

@@ -13,8 +13,11 @@ public static class Program
 
 	static int s_Kills, s_Fought, s_Chests, s_Hits, s_Deaths, s_Shots, s_Supers;
 	static bool s_Paused, s_Revived, s_Restarted, s_GiveUp, s_Done;
-	static float s_LastTap = -1f, s_Since, s_RestartTime = -1f;
-	static int s_Second = -1, s_LastArrows;
+	static float s_LastTap = -1f, s_Since, s_RestartTime = -1f, s_FootstepsFrom;
+	static int s_Second = -1, s_LastArrows, s_Footsteps;
+	static bool s_ElephantHeard, s_Step3;
+	static HashSet<BaseEnemy.Type> s_KilledTypes = new HashSet<BaseEnemy.Type>();
+	static HashSet<PropsSelector> s_Props = new HashSet<PropsSelector>();
 	static float s_LastHealth;
 	static string s_LastState = "";
 	static HashSet<BaseEnemy> s_Dead = new HashSet<BaseEnemy>();
@@ -23,6 +26,7 @@ public static class Program
 	static Window s_Popup, s_Challenge;
 	static GameplayManager s_Gameplay;
 	static FieldInfo s_StateField = typeof(Hero).GetField("m_StateMachine", BindingFlags.Instance | BindingFlags.NonPublic);
+	static FieldInfo s_PopupTarget = typeof(FxScore).GetField("m_TargetGo", BindingFlags.Instance | BindingFlags.NonPublic);
 
 	static int Main()
 	{
@@ -36,6 +40,7 @@ public static class Program
 			{
 				Print("rate this app: declined");
 			}
+			s_Footsteps += method == "OnFootstep" ? 1 : 0;
 		};
 		GameplayScene.Load();
 
@@ -145,8 +150,36 @@ public static class Program
 			{
 				s_Kills++;
 				s_Fought++;
-				Print("kill: " + enemy.m_Type + " (score " + ScoreManager.Instance.CurrentScore + ", super meter " + SuperAttackManager.Instance.SuperAttackMeterPercent.ToString("P0") + ")");
+				s_KilledTypes.Add(enemy.m_Type);
+				s_Step3 |= state == "Attack" && hero.ComboStep == 3;
+				Print("kill: " + enemy.m_Type + Popup(enemy) + (state == "Attack" ? " at combo step " + hero.ComboStep : "") + " (score " + ScoreManager.Instance.CurrentScore + ", super meter " + SuperAttackManager.Instance.SuperAttackMeterPercent.ToString("P0") + ")");
 			}
+		}
+		if (RenneVan.AudioManager.Instance.IsPlaying(RenneVan.AudioID_Global.en_elephant) != s_ElephantHeard)
+		{
+			s_ElephantHeard = !s_ElephantHeard;
+			Print(s_ElephantHeard ? "elephant in view: en_elephant plays" : "elephant gone: en_elephant stops");
+		}
+		HashSet<PropsSelector> props = new HashSet<PropsSelector>(UnityEngine.Object.FindObjectsOfType<PropsSelector>());
+		foreach (PropsSelector prop in props)
+		{
+			if (!s_Props.Contains(prop))
+			{
+				foreach (Transform variant in prop.transform)
+				{
+					if (variant.gameObject.activeSelf)
+					{
+						Print("props: " + variant.name + " placed at " + prop.transform.parent.name + " of " + prop.transform.parent.parent.name);
+					}
+				}
+			}
+		}
+		s_Props = props;
+		if (Time.time >= s_FootstepsFrom + 10f)
+		{
+			Print("footsteps: " + s_Footsteps + " in the last 10 s, ba_run " + (RenneVan.AudioManager.Instance.IsPlaying(RenneVan.AudioID_Global.ba_run) ? "playing" : "silent"));
+			s_Footsteps = 0;
+			s_FootstepsFrom = Time.time;
 		}
 		foreach (Chest chest in UnityEngine.Object.FindObjectsOfType<Chest>())
 		{
@@ -220,7 +253,8 @@ public static class Program
 			EngineHost.ApplicationFocus(true);
 			return;
 		}
-		if (!s_GiveUp && s_Fought >= 4 && s_Chests >= 1 && (s_Shots >= 1 || !PowerupManager.Instance.IsBowActive) && (s_Supers >= 1 || !PowerupManager.Instance.IsUrumiActive))
+		if (!s_GiveUp && s_Fought >= 4 && s_Chests >= 1 && (s_Shots >= 1 || !PowerupManager.Instance.IsBowActive) && (s_Supers >= 1 || !PowerupManager.Instance.IsUrumiActive)
+			&& s_Step3 && s_KilledTypes.Contains(BaseEnemy.Type.Tower) && s_KilledTypes.Contains(BaseEnemy.Type.Elephant))
 		{
 			s_GiveUp = true;
 			Print("the player stops playing");
@@ -229,6 +263,19 @@ public static class Program
 		{
 			Fight(hero);
 		}
+	}
+
+	// The score pop-up shown for the enemy, if any.
+	static string Popup(BaseEnemy enemy)
+	{
+		foreach (FxScore popup in UnityEngine.Object.FindObjectsOfType<FxScore>())
+		{
+			if ((GameObject)s_PopupTarget.GetValue(popup) == enemy.gameObject)
+			{
+				return " +" + popup.GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
+			}
+		}
+		return "";
 	}
 
 	static void Press(Window popup)

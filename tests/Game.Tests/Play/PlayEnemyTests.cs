@@ -127,6 +127,23 @@ namespace Game.Tests.Play
 		}
 
 		[Fact]
+		public void TowerAndElephantKills_ScoreTheirOwnPoints_AndTheElephantIsHeardWhileInView()
+		{
+			Run();
+			Tower elephant = Enemy<Tower>("ElephantEnemy", 10f);
+			Host.Step();
+			Assert.True(RenneVan.AudioManager.Instance.IsPlaying(RenneVan.AudioID_Global.en_elephant));
+			foreach (Tower t in new[] { Enemy<Tower>("TowerEnemy", 12f), elephant })
+			{
+				int score = ScoreManager.Instance.CurrentScore;
+				t.Hit(HeroAttackZone.AttackType.Ranged, 1, Vector3.zero);
+				Assert.Equal(30, ScoreManager.Instance.CurrentScore - score);
+			}
+			PoolManager.Instance.PoolObject(elephant.gameObject);
+			Assert.False(RenneVan.AudioManager.Instance.IsPlaying(RenneVan.AudioID_Global.en_elephant));
+		}
+
+		[Fact]
 		public void TriggerEvents_PauseInfantrySpawns_AndFireArrowVolleys()
 		{
 			Run(false, 5);

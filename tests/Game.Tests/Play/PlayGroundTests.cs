@@ -99,6 +99,21 @@ namespace Game.Tests.Play
 		}
 
 		[Fact]
+		public void PropPositions_TakeAPropInPlaceOfTheirPlaceholder_GiveItBack_AndLowEndDevicesSkipTheirs()
+		{
+			Run();
+			GameObject piece = PoolManager.Instance.GetObjectForType("Platform_01", false);
+			PropsSelector[] props = piece.GetComponentsInChildren<PropsSelector>();
+			Assert.Equal(2, props.Length);
+			Assert.DoesNotContain(piece.GetComponentsInChildren<Transform>(), t => t.name == "ShowPlace");
+			PoolManager.Instance.PoolObject(piece);
+			Assert.All(props, p => Assert.Equal(PoolManager.Instance.transform, p.transform.parent));
+			ApplicationManager.Instance.m_DeviceLevel = ApplicationManager.DeviceLevel.Low;
+			piece = PoolManager.Instance.GetObjectForType("Platform_01", false);
+			Assert.Single(piece.GetComponentsInChildren<PropsSelector>());
+		}
+
+		[Fact]
 		public void TheLevelTint_FollowsTheGameFactor()
 		{
 			Run();

@@ -20,8 +20,8 @@ namespace Game.Tests.Play
 			Host.Step();
 			PoolManager.Instance.GetObjectForType("Platform_01", false).transform.position = new Vector3(40f, 0f, 0f);
 			Host.Seconds(0.5f);
-			Assert.Equal(4, taken);
-			Assert.Equal(4, Object.FindObjectsOfType<Infantry>().Length);
+			Assert.Equal(6, taken);
+			Assert.Equal(6, Object.FindObjectsOfType<Infantry>().Length);
 		}
 
 		[Fact]

@@ -29,12 +29,14 @@ namespace Game.Tests.Play
 
 			Host.Seconds(0.9f);
 			Assert.Equal("Idle", State());
+			Assert.False(RenneVan.AudioManager.Instance.IsPlaying(RenneVan.AudioID_Global.ba_run));
 			Assert.Null(Open(WindowID.ID.StartLevelPopup));
 			Host.Seconds(0.2f);
 			Assert.Equal("Run", State());
 			float x = Hero._transform.position.x;
 			Host.Seconds(1f);
 			Assert.InRange(Hero._transform.position.x - x, 3.5f, 4.5f);
+			Assert.True(RenneVan.AudioManager.Instance.IsPlaying(RenneVan.AudioID_Global.ba_run));
 		}
 	}
 }
