@@ -567,7 +567,7 @@ public class BaseEnemy : MonoBehaviour
 				{
 					//No gore death.
 					m_Animator.SetTrigger(m_DeathNoGore);
-					m_Animator.SetFloat(m_Death_Variation, EnemyManager.Instance.GetRandomAnimID(m_Type, DeathType.Minor, m_DeathMinor_AnimCount));
+					m_Animator.SetFloat(m_Death_Variation, EnemyManager.Instance.GetRandomAnimID(m_Type, DeathType.NoGore, m_DeathNoGore_AnimCount));
 				}
 			}
 			

@@ -110,11 +110,13 @@ public class BaseProjectile : MonoBehaviour
     }
 
     /// <summary>
-    /// A reused instance would ignore DestroyProjectile unless this flag is cleared.
+    /// A reused instance would ignore DestroyProjectile unless this flag is cleared, and would go
+    /// on counting the enemies of its earlier flight.
     /// </summary>
     void PoolOnStart()
     {
         m_Destroyed = false;
+        m_KillCount = 0;
     }
 
     /// <summary>

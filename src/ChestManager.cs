@@ -138,25 +138,26 @@ public class ChestManager : Singleton<ChestManager>
     }
 
     /// <summary>
-    /// Same curve as arrows, driven by health. With the default thresholds of 90 and 10, health at
-    /// or below 90 gives the minimum weight and anything above gives the maximum.
+    /// The arrow curve turned round, driven by health: at or above m_AmountOfHealthForMinWeight the
+    /// weight is the minimum, and it rises as health falls, reaching 100 at the max-weight amount
+    /// before the clamp; with 90 and 10, 50 health gives (40/80)*100 = 50.
     /// </summary>
     private int GetHealthWeight()
     {
         float playerLife = Hero.Instance.CurrentPlayerHealth;
         int weight = 0;
 
-        if (playerLife <= m_AmountOfHealthForMinWeight)
+        if (playerLife >= m_AmountOfHealthForMinWeight)
         {
             weight = m_MinHealthWeight;
         }
-        else if (m_AmountOfHealthForMinWeight >= m_AmountOfHealthForMaxWeight)
+        else if (m_AmountOfHealthForMinWeight <= m_AmountOfHealthForMaxWeight)
         {
             weight = m_MaxHealthWeight;
         }
         else
         {
-            weight = (int)(((playerLife - m_AmountOfHealthForMinWeight) / (m_AmountOfHealthForMaxWeight - m_AmountOfHealthForMinWeight)) * 100);
+            weight = (int)(((m_AmountOfHealthForMinWeight - playerLife) / (m_AmountOfHealthForMinWeight - m_AmountOfHealthForMaxWeight)) * 100);
         }
 
         return Mathf.Clamp(weight, m_MinHealthWeight, m_MaxHealthWeight);

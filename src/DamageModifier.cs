@@ -80,7 +80,8 @@ public class DamageModifier : MonoBehaviour
                     }
                 }
 
-                if (foundIndex != item.m_CurrentIndex)
+                // Below every threshold nothing is found, and the current texture stays.
+                if (foundIndex != -1 && foundIndex != item.m_CurrentIndex)
                 {
                     EnableSwitch(item, foundIndex);
                 }

@@ -318,6 +318,8 @@ public class GameplayManager : MonoBehaviour
                 {
                     find = true;
                     RestartLvl();
+                    // The level reloads, so there is no ground to respawn the hero on.
+                    return;
                 }
             }
         }

@@ -396,9 +396,9 @@ public class Hero : Singleton<Hero>
 	
 	public void PlayerHit(HeroAttackZone.AttackType type, int dmg)
 	{
-		// Hits are ignored during the post-hit blink window, while Invincible is set, or during
-		// either super attack state.
-		if(m_PlayerHit || Invincible || m_StateMachine.CurrentState == (int)HeroState.SuperAttack || m_StateMachine.CurrentState == (int)HeroState.FlyingSuperAttack)
+		// Hits are ignored once dead, during the post-hit blink window, while Invincible is set, or
+		// during either super attack state.
+		if(IsDead || m_PlayerHit || Invincible || m_StateMachine.CurrentState == (int)HeroState.SuperAttack || m_StateMachine.CurrentState == (int)HeroState.FlyingSuperAttack)
 			return;
 		
 		ChallengeManager.Instance.PlayerHit();
@@ -424,7 +424,6 @@ public class Hero : Singleton<Hero>
 			ScoreManager.Instance.LoseMultiplier( ScoreManager.LoseMultiplierEvent.HeroHitted );
 		}
 		
-		if(OptionsManager.Instance.GoreActive)
 		{
 			string fxName = string.Empty;
 			if(OptionsManager.Instance.GoreActive)
@@ -1022,6 +1021,7 @@ public class Hero : Singleton<Hero>
 			int hurtAnimationValue = UnityEngine.Random.Range(0, m_HurtAnimationAmountNeeded);
 			m_Animator.SetFloat("ComboVariation", hurtAnimationValue);
 		}
+		else
 	    m_Animator.SetFloat("ComboVariation", 0);
         m_Animator.SetTrigger("Attack" + m_ComboHandler.m_ComboIndex );
         
@@ -1127,7 +1127,7 @@ public class Hero : Singleton<Hero>
 		{
 			if(GameplayManager.Instance.m_ArrowAmount > 0 || GameplayManager.Instance.IsInTutorial())
 			{
-				if(m_StateMachine.CurrentState != (int)HeroState.SuperAttack && m_RoaredDone && m_Initialized && !m_DeathSequenceStarted)
+				if(m_StateMachine.CurrentState != (int)HeroState.SuperAttack && m_StateMachine.CurrentState != (int)HeroState.FlyingSuperAttack && m_RoaredDone && m_Initialized && !m_DeathSequenceStarted)
 				{
 					return true;
 				}
@@ -1298,7 +1298,6 @@ public class Hero : Singleton<Hero>
     #region flyingAttack state
     private void OnFlyingAttackStateEnter()
     {
-    	ChallengeManager.Instance.SuperAttackPerformed();
     	ChallengeManager.Instance.StartOneShotSuperAttack();
     	
     	m_EnemyHitFromLastAttack = false;

@@ -67,13 +67,16 @@ public class HeroAttackZone : MonoBehaviour
 
 	private void Update()
 	{
+		// Measured once, since ending the combo below resets the start before the later checks.
+		float elapsed = Time.time - m_StartingTime;
+
 		//Disable the collider
-		if (Time.time - m_StartingTime >= m_TimeShowingHitBox) {
+		if (elapsed >= m_TimeShowingHitBox) {
 			m_Collider.enabled = false;
 		}
 
 		//Treat end of collider conditions
-		if (Time.time - m_StartingTime >= Mathf.Max(m_DelayForNextCombo, m_DelayForNextAttack)) {
+		if (elapsed >= Mathf.Max(m_DelayForNextCombo, m_DelayForNextAttack)) {
 
 			//Disable hit zone
 			m_StartingTime = float.MaxValue;
@@ -84,11 +87,11 @@ public class HeroAttackZone : MonoBehaviour
 		}
 
 		//Check for normal next attack allowance
-		if (Time.time - m_StartingTime >= m_DelayForNextAttack) {
+		if (elapsed >= m_DelayForNextAttack) {
 			Singleton<Hero>.Instance.OnAttackCompleted();
 		}
 
-		if (Time.time - m_StartingTime >= m_AttackSpeedBurstTime) {
+		if (elapsed >= m_AttackSpeedBurstTime) {
 			Singleton<Hero>.Instance.OnSpeedBurstCompleted();
 		}
 	}

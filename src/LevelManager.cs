@@ -120,7 +120,8 @@ public class LevelManager : GroundManager {
 
             for (int i = 0; i < mAvailablePlatformList.Count; i++)
             {
-
+                // A piece with no height entry counts as flat, not as the previous piece's height.
+                mAdd = 0;
                 for (int j = 0; j < Singleton<NivelationManager>.Instance.m_Nivelation.Count; j++)
                 {
                     if (mAvailablePlatformList[i] == Singleton<NivelationManager>.Instance.m_Nivelation[j].m_PlatformIndex)

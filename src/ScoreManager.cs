@@ -135,12 +135,13 @@ public class ScoreManager : Singleton<ScoreManager>
 
 	public void LoseMultiplier(LoseMultiplierEvent _event)
 	{
-		// Only a hero hit or death resets the combo. Other events, TimeOut included, match no case
-		// and change nothing.
+		// A hero hit or death, or the combo timer running out, resets the combo. Other events match
+		// no case and change nothing.
 		switch(_event)
 		{
 		case LoseMultiplierEvent.HeroHitted:
 		case LoseMultiplierEvent.HeroDied:
+		case LoseMultiplierEvent.TimeOut:
 			m_ScoreCombo_KillForIncrementDone = 0;
 			m_CurrentScoreComboMultiplier = 1;
 
@@ -238,7 +239,8 @@ public class ScoreManager : Singleton<ScoreManager>
 				if(m_CurrentScoreComboMultiplier < m_MaxScoreComboMultiplier)
 				{
 					m_CurrentScoreComboMultiplier++;
-					m_HudWindow.SetComboScore(m_CurrentScoreComboMultiplier);
+					if(m_HudWindow != null)
+						m_HudWindow.SetComboScore(m_CurrentScoreComboMultiplier);
 				}
 			}
 			break;

@@ -64,8 +64,10 @@ public class SlowMoManager : Singleton<SlowMoManager>
 		StopAllCoroutines();
 
 		// Restores normal speed if the manager is destroyed mid effect, so the slowed timescale
-		// does not outlive it.
+		// and physics step do not outlive it.
 		Time.timeScale = 1;	
+		if(m_IsActive)
+			Time.fixedDeltaTime = m_DefaultFixedDeltaTime;
 	}
 
 	// Use this for initialization
@@ -96,6 +98,8 @@ public class SlowMoManager : Singleton<SlowMoManager>
 				// Stopping by name works only because the coroutine is always started by its
 				// string name.
 				StopCoroutine( "SloMoCoroutine" );
+				// A slow motion still waiting on its delay would otherwise start later.
+				CancelInvoke( "StartSlowMoDelayed" );
 
 				Time.timeScale = 1;
 				Time.fixedDeltaTime = m_DefaultFixedDeltaTime;

@@ -26,10 +26,10 @@ namespace Game.Tests.Components
             DamageModifier damage = Make<DamageModifier>("Damage", d => d.m_Modifier.Add(new DamageModifier.Modifier
             {
                 m_DamageableObj = wall, m_DamageableMat = stone,
-                m_Data = { Step(0, intact), Step(50, hit), Step(50, hitLater), Step(80, broken) }
+                m_Data = { Step(5, intact), Step(50, hit), Step(50, hitLater), Step(80, broken) }
             }));
 
-            // Every child whose material is named after the set one and has the property; later entries win ties.
+            // Every child whose material is named after the set one and has the property; later entries win ties; below every threshold the texture stays.
             foreach ((float perc, Texture2D shown) in new[] { (0f, intact), (65f, hitLater), (80f, broken), (10f, intact) })
             {
                 damage.m_Perc = perc;

@@ -49,6 +49,14 @@ namespace Game.Tests.Play
 			Assert.Contains(arrow, ProjectileManager.Instance.ProjectilesList);
 			Host.Seconds(0.5f);
 			Assert.True(sergeant.IsDead);
+
+			// Pooled and shot again, the arrow counts its hits afresh.
+			PoolManager.Instance.PoolObject(arrow.gameObject);
+			Enemy<Infantry>("InfantryEnemy", 8f);
+			Host.Release(Aim(-220f, -10f));
+			Assert.Same(arrow, Arrows().Single());
+			Host.Seconds(0.5f);
+			Assert.Equal(1, Get(arrow, "m_KillCount"));
 		}
 
 		[Fact]

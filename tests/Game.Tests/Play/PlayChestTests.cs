@@ -37,15 +37,15 @@ namespace Game.Tests.Play
 			int[] counts = new int[3];
 			for (int i = 0; i < 1000; i++)
 				counts[(int)ChestManager.Instance.GetRandomType()]++;
-			Assert.InRange(counts[(int)Chest.RewardType.Arrow], 280, 400);
-			Assert.InRange(counts[(int)Chest.RewardType.Health], 280, 400);
+			Assert.InRange(counts[(int)Chest.RewardType.Arrow], 420, 550);
+			Assert.InRange(counts[(int)Chest.RewardType.Health], 20, 80);
 			GameplayManager.Instance.m_ArrowAmount = 5;
 			Hero.PlayerHit(HeroAttackZone.AttackType.Melee, 20);
 			counts = new int[3];
 			for (int i = 0; i < 1000; i++)
 				counts[(int)ChestManager.Instance.GetRandomType()]++;
 			Assert.InRange(counts[(int)Chest.RewardType.Arrow], 60, 150);
-			Assert.InRange(counts[(int)Chest.RewardType.Health], 60, 150);
+			Assert.InRange(counts[(int)Chest.RewardType.Health], 130, 230);
 			for (int i = 0; i < 50; i++)
 				Assert.InRange(ChestManager.Instance.GetRandomAmount(Chest.RewardType.Arrow), 5, 9);
 		}

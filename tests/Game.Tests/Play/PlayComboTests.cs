@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +45,12 @@ namespace Game.Tests.Play
 			Assert.Equal("Attack", State());
 			Assert.Equal(1, Hero.ComboStep);
 			Assert.Equal("Attack1", HeroAnimator.FiredTriggers.Last());
+
+			// With the attack delay equal to the combo's, the ending swing still frees the next one.
+			foreach (HeroAttackZone z in (HeroAttackZone[])Get(Hero, "m_MeleeAttackZone"))
+				typeof(HeroAttackZone).GetField("m_DelayForNextAttack", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(z, 0.5f);
+			Host.Seconds(0.6f);
+			Assert.True((bool)Get(Hero, "m_CanAttack"));
 		}
 	}
 }

@@ -60,6 +60,18 @@ namespace Game.Tests.Play
 			Assert.Equal(0.02f, Time.fixedDeltaTime);
 			Assert.False(slowMo.IsActive);
 			Assert.Equal(1f, Scales(5).Last());
+
+			// Stopped while waiting on its delay, it never starts; destroyed mid effect, it restores time.
+			SlowMoManager.SlowMoData delayed = Data(0f);
+			delayed.m_Delay = 0.2f;
+			slowMo.StartSloMo(delayed);
+			slowMo.StopSloMo(false);
+			Assert.Equal(1f, Scales(30).Min());
+			slowMo.StartSloMo(Data(0f));
+			Scales(20);
+			Object.Destroy(slowMo);
+			Host.Step();
+			Assert.Equal(0.02f, Time.fixedDeltaTime);
 		}
 	}
 }

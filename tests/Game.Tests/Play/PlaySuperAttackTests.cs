@@ -37,5 +37,21 @@ namespace Game.Tests.Play
 			Host.Seconds(2.5f);
 			Assert.Equal(1f, Time.timeScale);
 		}
+
+		[Fact]
+		public void ABowDragDuringTheAirSuperAttack_NeitherAimsNorRestartsTime()
+		{
+			Load();
+			Own(ShopManager.ShopItemType.Urumi, ShopManager.ShopItemType.Bow);
+			Start();
+			SuperAttackManager.Instance.IncrementSuperAttackMeter(SuperAttackManager.SuperAttackBoostType.Fill);
+			Host.SwipeUp();
+			Host.SwipeRight();
+			Assert.Equal("FlyingSuperAttack", State());
+			Host.Drag(new Vector2(900f, 360f), new Vector2(680f, 350f), 8);
+			Assert.False(HeroAnimator.GetBool("Bow"));
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal(50, GameplayManager.Instance.m_ArrowAmount);
+		}
 	}
 }

@@ -171,6 +171,15 @@ namespace Game.Tests
             sm.LoseMultiplier(ScoreManager.LoseMultiplierEvent.HeroHitted);
             Assert.Equal("x1", hud.m_ComboScore.text);
             Assert.Equal(30, sm.EnemyKilled(BaseEnemy.Type.Tower, HeroAttackZone.AttackType.Ranged, 1));
+            // So do 5 s without a kill, once not paused.
+            for (int i = 0; i < 4; i++)
+                sm.EnemyKilled(BaseEnemy.Type.Tower, HeroAttackZone.AttackType.Ranged, 1);
+            Hero.Instance.Invincible = true;
+            GameplayManager.Instance.IsPause = false;
+            Host.Seconds(4.9f);
+            Assert.Equal("x2", hud.m_ComboScore.text);
+            Host.Seconds(0.2f);
+            Assert.Equal("x1", hud.m_ComboScore.text);
 
             // FxScore: pooled, on the HUD, following its target until its clip ends.
             GameObject target = new GameObject("Target");
