@@ -78,7 +78,7 @@ public class CoreFunctionalities : Singleton<CoreFunctionalities>
     {
         // Read order must match SaveGame: current token first, then confirming token.
         DravatroSerializer<string>.Read(ao_InputStream, ref m_CurrentPushNotificationToken);
-        if (ao_InputStream.BaseStream.CanRead)
+        if (ao_InputStream.BaseStream.Position < ao_InputStream.BaseStream.Length)
         {
             DravatroSerializer<string>.Read(ao_InputStream, ref m_ConfirmingPushNotificationToken);            
         }

@@ -93,6 +93,19 @@ namespace Game.Tests.Platform
             SaveGameManager.Instance.ResetAll();
             Token(core, "abcd");
             Assert.Equal(2, m_Server.requests.Length);
+
+            // An older save holds the current token alone.
+            Object.DestroyImmediate(core.gameObject);
+            Object.DestroyImmediate(SaveGameManager.Instance.gameObject);
+            using (var file = new System.IO.BinaryWriter(System.IO.File.Create(SaveGameManager.FilePath)))
+            {
+                file.Write(1);
+                file.Write("CoreFunctionalities");
+                file.Write(5);
+                file.Write("abcd");
+            }
+            Token(Core(m_Server.address), "abcd");
+            Assert.Equal(2, m_Server.requests.Length);
         }
 
         [Fact]
