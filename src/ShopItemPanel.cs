@@ -287,10 +287,12 @@ public class ShopItemPanel : MonoBehaviour {
         m_ConfirmPage.SetActive(true);
         m_LockedPage.SetActive(false);
         _button.disabled = false;
-        // Only a buyable item shows the confirm text. Otherwise the description shows the reason
-        // and the button reads Ok.
+        // The item's own description comes back first. Only a buyable item shows the confirm text.
+        // Otherwise the description shows the reason and the button reads Ok.
+        m_LabelDescription.text = LocalizationManager.Instance.GetString("id_PowerUps_" + mIndex + "_Description");
         if (bLock == false && bHaveMoney == true)
         {
+            m_ConfirmBtn.sprite = mConfirm_ValidSprite;
             m_LabelConfirm.text = LocalizationManager.Instance.GetString(LocID.id_Shop_Confirm);
             if (mShowConfirmDescription)
             {

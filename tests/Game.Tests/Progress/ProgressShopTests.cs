@@ -20,6 +20,7 @@ namespace Game.Tests.Progress
 				Wire(panel.AddComponent<ShopItemPanel>(), 5);
 				shop = new GameObject("ShopWindow", typeof(RectTransform));
 				Wire(shop.AddComponent<ShopWindow>()).m_ItemPanelPrefab = panel;
+				shop.GetComponent<ShopWindow>().m_ShowConfirmDescription = true;
 			}
 			WindowsManager.Instance.m_WindowPrefabs.Add(new WindowsManager.WindowPrefab { m_ID = WindowID.ID.ShopWindow, m_Prefab = shop });
 			WindowsManager.Instance.PushWindow(WindowID.ID.ShopWindow, 0, null, "Popups");
@@ -72,7 +73,8 @@ namespace Game.Tests.Progress
 
 			// Now the fire arrows sell.
 			Tap(fire);
-			Assert.Equal("Buy", fire.m_LabelConfirm.text);
+			Assert.Equal(new[] { "Buy", "Fire arrows pierce every enemy." }, new[] { fire.m_LabelConfirm.text, fire.m_LabelDescription.text });
+			Assert.Same(fire.mConfirm_ValidSprite, fire.m_ConfirmBtn.sprite);
 			Tap(fire);
 			Assert.Equal(State.active, fire.GetPanelState());
 			Assert.Equal(1, PowerupManager.Instance.GetConsumableData(PowerupManager.Consumable.FireArrow).m_Qty);
