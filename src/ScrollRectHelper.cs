@@ -178,11 +178,12 @@ public class ScrollRectHelper : MonoBehaviour, IPointerClickHandler, IBeginDragH
 
     private void UpdatePanel(Vector2 i_Position)
     {
+        float pos = (m_Direction == Direction.HORIZONTAL) ? i_Position.x : i_Position.y;
         for (int i = 0; i < m_ItemCount; ++i)
         {
-            // Panel i owns the normalized x range (i - 0.5, i + 0.5] * gap. With 5 items the gap
-            // is 0.25, so panel 2 covers 0.375 to 0.625.
-            if ((i_Position.x > (i * m_GapPercentage) - (m_GapPercentage * 0.5f) && i_Position.x <= (i * m_GapPercentage) + (m_GapPercentage * 0.5f)) && i != m_CurrentPanel)
+            // Panel i owns the normalized range (i - 0.5, i + 0.5] * gap along the scroll direction.
+            // With 5 items the gap is 0.25, so panel 2 covers 0.375 to 0.625.
+            if ((pos > (i * m_GapPercentage) - (m_GapPercentage * 0.5f) && pos <= (i * m_GapPercentage) + (m_GapPercentage * 0.5f)) && i != m_CurrentPanel)
             {
                 SetCurrentPanel(i);
             }
@@ -233,7 +234,8 @@ public class ScrollRectHelper : MonoBehaviour, IPointerClickHandler, IBeginDragH
         m_ItemCount = m_Content.childCount;
         m_GapPercentage = 1f / (m_ItemCount - 1);
 
-        // Each Setup call adds another listener and another full set of dots.
+        // A later Setup call replaces the listener and the dots of the earlier one.
+        m_ScrollRect.onValueChanged.RemoveListener(UpdatePanel);
         m_ScrollRect.onValueChanged.AddListener(UpdatePanel);
         // Content needs a HorizontalLayoutGroup, and its first child a LayoutElement; these sizes
         // feed SetPosition.
@@ -244,6 +246,11 @@ public class ScrollRectHelper : MonoBehaviour, IPointerClickHandler, IBeginDragH
 
         if (m_EnableDots)
         {
+            foreach (Image dot in m_DotsList)
+            {
+                Destroy(dot.gameObject);
+            }
+            m_DotsList.Clear();
             for (int i = 0; i < m_ItemCount; ++i)
             {
                 m_CreatedDot = Instantiate(m_DotPrefab);
@@ -267,7 +274,7 @@ public class ScrollRectHelper : MonoBehaviour, IPointerClickHandler, IBeginDragH
         m_DeltaPos.x += i_Offset;
         m_DeltaPos.x = Mathf.Clamp(m_DeltaPos.x, 0f, m_Content.sizeDelta.x - m_ScrollRectTransform.sizeDelta.x);
 
-        m_DeltaPos.y = m_Content.anchoredPosition.y;
+        m_DeltaPos.y = -m_Content.anchoredPosition.y;
         m_Content.anchoredPosition = -m_DeltaPos;
     }
 
@@ -352,11 +359,13 @@ public class ScrollRectHelper : MonoBehaviour, IPointerClickHandler, IBeginDragH
     {
         if (m_EnableNextPrevious)
         {
-            // Only presses that moved 10 pixels or less count as taps. With 0.25 and a width of
-            // 800, x <= 200 goes back and x >= 600 goes forward.
+            // Only presses that moved 10 pixels or less count as taps. x is measured in the rect from
+            // its left edge: with 0.25 and a width of 800, x <= 200 goes back and x >= 600 goes forward.
             if ((i_EventData.pressPosition - i_EventData.position).magnitude <= 10f)
             {
-                float pos = i_EventData.position.x / m_ScrollRectTransform.rect.width;
+                Vector2 local;
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(m_ScrollRectTransform, i_EventData.position, i_EventData.pressEventCamera, out local);
+                float pos = (local.x - m_ScrollRectTransform.rect.xMin) / m_ScrollRectTransform.rect.width;
                 if (pos <= m_ClickPercentage)
                 {
                     // Keeps OnEndDrag from overriding this target until the snap finishes.
@@ -406,11 +415,11 @@ public class ScrollRectHelper : MonoBehaviour, IPointerClickHandler, IBeginDragH
                     {
                         if (m_ScrollRect.velocity.x <= 0 && m_CurrentPanel < m_ItemCount - 1)
                         {
-                            m_CurrentPanel++;
+                            SetCurrentPanel(m_CurrentPanel + 1);
                         }
                         else if (m_ScrollRect.velocity.x > 0 && m_CurrentPanel > 0)
                         {
-                            m_CurrentPanel--;
+                            SetCurrentPanel(m_CurrentPanel - 1);
                         }
                     }
                 }

@@ -14,6 +14,7 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
         public bool dragging { get; set; }
+        public Camera pressEventCamera { get; set; }
     }
 
     public interface IEventSystemHandler

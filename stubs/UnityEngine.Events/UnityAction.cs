@@ -23,6 +23,7 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
 
         // The host's part: what the inspector's event list holds.
         public void AddPersistentListener(Object target, string method)

@@ -4,9 +4,11 @@ namespace UnityEngine
     public struct Rect
     {
         public float width;
+        public float xMin;
 
-        internal Rect(float width)
+        internal Rect(float xMin, float width)
         {
+            this.xMin = xMin;
             this.width = width;
         }
     }

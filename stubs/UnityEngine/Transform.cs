@@ -216,9 +216,10 @@ namespace UnityEngine
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
 
+		// Centred on the pivot, as Unity's default pivot (0.5, 0.5) places it.
 		public Rect rect
 		{
-			get { return new Rect(sizeDelta.x); }
+			get { return new Rect(-0.5f * sizeDelta.x, sizeDelta.x); }
 		}
 	}
 }

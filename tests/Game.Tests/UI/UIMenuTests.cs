@@ -128,6 +128,26 @@ namespace Game.Tests
             // Its own dots follow its scrollbar, linked to the scroll rect.
             Assert.Equal(new[] { off, on, off }, Sprites(popup.m_Dots));
 
+            // A fast flick that stays within page 2 moves on to page 3, and the dots follow.
+            e = new PointerEventData { pressPosition = Vector2.zero, position = new Vector2(-50f, 0f), delta = new Vector2(-50f, 0f) };
+            helper.OnBeginDrag(e);
+            sr.OnBeginDrag(e);
+            sr.OnDrag(e);
+            helper.OnEndDrag(e);
+            Assert.Equal(new[] { off, off, on }, Sprites(dots));
+            sr.OnEndDrag(e);
+            Seconds(3f);
+            // A tap on the left quarter of the rect, away from the screen's left edge, goes back a page.
+            helper.m_EnableNextPrevious = true;
+            helper.transform.position = new Vector3(600f, 300f, 0f);
+            helper.OnPointerClick(new PointerEventData { pressPosition = new Vector2(450f, 300f), position = new Vector2(450f, 300f) });
+            Seconds(3f);
+            Assert.Equal(0.5f, sr.horizontalNormalizedPosition, 3);
+            // Placing a page by position keeps the content's height.
+            content.anchoredPosition = new Vector2(0f, 10f);
+            helper.SetPosition(2);
+            Assert.True(content.anchoredPosition == new Vector2(-400f, 10f));
+
             // OK goes back to the main menu.
             popup.OnClick_OK();
             Assert.NotNull(wm.GetWindow(WindowID.ID.MainMenuWindow));
@@ -135,6 +155,30 @@ namespace Game.Tests
             Seconds(0.5f);
             Assert.True(popup == null);
             Assert.Equal("LOGIN", ((MainMenuWindow)wm.GetWindow(WindowID.ID.MainMenuWindow)).m_FacebookLabel.text);
+        }
+
+        [Fact]
+        public void ScrollRectHelperOfAVerticalRectSnapsToTheDraggedPanel()
+        {
+            GameObject view = Child(new GameObject("Canvas"), "View", 300f, 300f);
+            ScrollRect sr = view.AddComponent<ScrollRect>();
+            sr.horizontal = sr.inertia = false;
+            GameObject content = Child(view, "Content", 300f, 900f);
+            content.AddComponent<HorizontalLayoutGroup>();
+            for (int i = 0; i < 3; i++)
+                Child(content, "Page" + i).AddComponent<LayoutElement>();
+            sr.content = (RectTransform)content.transform;
+            ScrollRectHelper helper = view.AddComponent<ScrollRectHelper>();
+            helper.Setup();
+            var e = new PointerEventData { pressPosition = Vector2.zero, position = new Vector2(0f, -300f), delta = new Vector2(0f, -300f) };
+            helper.OnBeginDrag(e);
+            sr.OnBeginDrag(e);
+            sr.OnDrag(e);
+            helper.OnEndDrag(e);
+            sr.OnEndDrag(e);
+            Seconds(3f);
+            Assert.Equal(1, helper.CurrentPanel);
+            Assert.Equal(0.5f, sr.verticalNormalizedPosition, 3);
         }
 
         static GameObject Credits()
