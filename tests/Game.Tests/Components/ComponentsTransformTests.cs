@@ -42,10 +42,20 @@ namespace Game.Tests.Components
             InRange(scale.x, 2f, 3f);
             Assert.Equal(scale.x, scale.y);
             Assert.Equal(1f, scale.z);
+            // From a moved and turned start, picks are offsets from it, looping ones too.
+            Transform moved = Make<ObjectManipulation>("Moved", o =>
+            {
+                o.transform.localPosition = new Vector3(0f, 4f, 0f);
+                o.transform.localRotation = Quaternion.Euler(0f, 0f, 90f);
+                o.m_Manipulations = new List<M> { Pick(M.Type.Position, M.Axis.X_Axis, 2f, 2f), Pick(M.Type.Rotation, M.Axis.Z_Axis, 10f, 10f) };
+                o.m_Manipulations[1].m_Loop = true;
+            }).transform;
 
             Seconds(1f);
             Assert.Equal(position, prop.localPosition);
             Assert.Equal(scale, prop.localScale);
+            Assert.True(moved.localPosition == new Vector3(2f, 4f, 0f));
+            Assert.Equal(100f, moved.localEulerAngles.z, 3);
         }
 
         [Fact]
