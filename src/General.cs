@@ -37,7 +37,7 @@ public class EventAnimator : MonoBehaviour
         {
             // This includes renderers on this object itself and on inactive children, so
             // everything under the prefab starts hidden.
-            Renderer[] aRenderers = GetComponentsInChildren<Renderer>();
+            Renderer[] aRenderers = GetComponentsInChildren<Renderer>(true);
             foreach (Renderer aRenderer in aRenderers)
             {
                 aRenderer.enabled = false;

@@ -104,6 +104,7 @@ namespace Game.Tests.Components
             EventAnimator chest = Make<EventAnimator>("Chest", e =>
             {
                 body.transform.SetParent(e.transform);
+                body.gameObject.SetActive(false);
                 e.gameObject.AddComponent<SpriteRenderer>();
                 e.m_Root = true;
                 e.m_HideChildrenRendererAtStart = true;
