@@ -7,6 +7,7 @@ public class VideoCamManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		_transform = transform;
+		Input.gyro.enabled = true;
 	}
 	// Update is called once per frame
 	void Update () {

@@ -225,6 +225,7 @@ namespace UnityEngine
 			Physics2D.Reset();
 			Input.EndFrame();
 			Input.SetAttitude(Quaternion.identity);
+			Input.gyro.enabled = false;
 			Resources.Reset();
 			Input.multiTouchEnabled = true;
 			Application.persistentDataPath = null;

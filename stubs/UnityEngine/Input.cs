@@ -44,13 +44,16 @@ namespace UnityEngine
 		}
 	}
 
+	// Off until enabled, as on a device; while off its attitude stays identity.
 	public class Gyroscope
 	{
 		internal Quaternion m_Attitude = Quaternion.identity;
 
+		public bool enabled { get; set; }
+
 		public Quaternion attitude
 		{
-			get { return m_Attitude; }
+			get { return enabled ? m_Attitude : Quaternion.identity; }
 		}
 	}
 }
