@@ -94,10 +94,13 @@ public class AudioManager : Singleton<AudioManager>
         AudioBankID bank_id = GetBankID(i_BankName);
         if (m_AudioHandler.ContainsKey(bank_id))
         {
-            // Removes every id this bank lists, including ids that another bank registered first.
+            // Removes the ids this bank lists that map to it; ids another bank registered first stay.
             foreach (AudioID_Global id in m_AudioHandler[bank_id].m_controller.m_AudioEvents.Keys)
             {
-                m_UnifyAudioID.Remove(id);
+                if (m_UnifyAudioID.ContainsKey(id) && m_UnifyAudioID[id] == bank_id)
+                {
+                    m_UnifyAudioID.Remove(id);
+                }
             }
 
             m_AudioHandler.Remove(bank_id);
@@ -291,14 +294,16 @@ public class AudioManager : Singleton<AudioManager>
         return false;
     }
 
-    public void IsPlaying(string i_SoundEvent, Transform i_Transform = null)
+    public bool IsPlaying(string i_SoundEvent, Transform i_Transform = null)
     {
         AudioID_Global id = GetSoundID(i_SoundEvent);
 
         if (m_UnifyAudioID.ContainsKey(id))
         {
-            m_AudioHandler[m_UnifyAudioID[id]].IsPlaying(id);
+            return m_AudioHandler[m_UnifyAudioID[id]].IsPlaying(id);
         }
+
+        return false;
     }
 
     public bool IsLooping(AudioBankID i_BankName, string i_SoundEvent)
@@ -331,14 +336,16 @@ public class AudioManager : Singleton<AudioManager>
         return false;
     }
 
-    public void IsLooping(string i_SoundEvent, Transform i_Transform = null)
+    public bool IsLooping(string i_SoundEvent, Transform i_Transform = null)
     {
         AudioID_Global id = GetSoundID(i_SoundEvent);
 
         if (m_UnifyAudioID.ContainsKey(id))
         {
-            m_AudioHandler[m_UnifyAudioID[id]].IsLooping(id);
+            return m_AudioHandler[m_UnifyAudioID[id]].IsLooping(id);
         }
+
+        return false;
     }
 
     public void MuteAll(bool i_Mute)

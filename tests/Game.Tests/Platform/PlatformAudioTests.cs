@@ -63,6 +63,7 @@ namespace Game.Tests.Platform
             m_Audio.Play("ui_clic");
             m_Audio.PlayAtTime(AudioBankID.Audio_HUD, AudioID_Global.mu_chest, null, 2f);
             Assert.True(m_Audio.IsPlaying(AudioID_Global.mu_game) && m_Audio.IsLooping(AudioID_Global.mu_game));
+            Assert.True(m_Audio.IsPlaying("mu_game") && m_Audio.IsLooping("mu_game") && !m_Audio.IsLooping("ui_clic"));
             Assert.True(m_Audio.IsPlaying(AudioBankID.Audio_HUD, "ui_clic"));
             Assert.False(m_Audio.IsLooping(AudioBankID.Audio_HUD, AudioID_Global.ui_clic));
             Assert.False(m_Audio.IsPlaying(AudioID_Global.mu_chest));
@@ -94,7 +95,7 @@ namespace Game.Tests.Platform
 
             Object.Destroy(Source(AudioBankID.Audio_HUD, AudioID_Global.mu_chest).gameObject);
             Frames(1);
-            Assert.False(m_Audio.IsPlaying(AudioID_Global.mu_chest));
+            Assert.True(m_Audio.IsPlaying(AudioID_Global.mu_chest));
             Assert.True(m_Audio.IsPlaying(AudioBankID.Audio_Music, AudioID_Global.mu_chest));
         }
 
