@@ -15,7 +15,7 @@ public class ButtonScrollHelper : MonoBehaviour, IBeginDragHandler, IEndDragHand
 	{
 		// A drag that ends close to its start counts as a press. Dragging is cleared and the
 		// current button gets its pointer-up.
-		if(Vector2.SqrMagnitude(m_StartPos - eventData.position) < m_MaxDistance)
+		if(Vector2.SqrMagnitude(m_StartPos - eventData.position) < m_MaxDistance * m_MaxDistance)
 		{
 			eventData.dragging = false;
 			if(ButtonMultiple.m_CurrentButton != null)

@@ -86,7 +86,7 @@ public class DefaultFacebookImpl : BaseFacebookImpl
             linkCaption,
             linkDescription,
             string.IsNullOrEmpty(picture) ? null : new System.Uri(picture),
-            string.Empty,
+            mediaSource,
             callback);
     }
 
