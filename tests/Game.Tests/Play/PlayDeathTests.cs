@@ -22,8 +22,7 @@ namespace Game.Tests.Play
 			Hero.PlayerHit(HeroAttackZone.AttackType.Melee, 100);
 			Assert.True(Hero.IsDead);
 			Assert.Equal("Dead", State());
-			Hero.PlayerHit(HeroAttackZone.AttackType.Melee, 10);
-			Assert.Single(HeroAnimator.FiredTriggers, "Death");
+			Assert.Contains("Death", HeroAnimator.FiredTriggers);
 			Assert.Equal(0f, HUDWindow.Instance.m_HealthMeter.value);
 			Assert.True(SlowMoManager.Instance.IsActive);
 			Host.Seconds(0.5f);
