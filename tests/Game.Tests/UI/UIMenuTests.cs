@@ -53,6 +53,18 @@ namespace Game.Tests
             return System.Array.ConvertAll(dots, d => d.sprite);
         }
 
+        // A one-move drag by the offset, delivered to the helper and its scroll rect as the EventSystem does,
+        // up to the helper's end of drag; the caller ends the scroll rect's.
+        static PointerEventData Drag(ScrollRectHelper helper, ScrollRect sr, Vector2 by)
+        {
+            var e = new PointerEventData { pressPosition = Vector2.zero, position = by, delta = by };
+            helper.OnBeginDrag(e);
+            sr.OnBeginDrag(e);
+            sr.OnDrag(e);
+            helper.OnEndDrag(e);
+            return e;
+        }
+
         [Fact]
         public void HelpPopupPagesSnapAndDots()
         {
@@ -115,12 +127,7 @@ namespace Game.Tests
 
             // A drag past the middle of page 2 snaps to it and moves the dots.
             ScrollRect sr = helper.ScrollRect;
-            var e = new PointerEventData { pressPosition = Vector2.zero, position = new Vector2(-300f, 0f), delta = new Vector2(-300f, 0f) };
-            helper.OnBeginDrag(e);
-            sr.OnBeginDrag(e);
-            sr.OnDrag(e);
-            helper.OnEndDrag(e);
-            sr.OnEndDrag(e);
+            sr.OnEndDrag(Drag(helper, sr, new Vector2(-300f, 0f)));
             Seconds(3f);
             Assert.Equal(0.5f, sr.horizontalNormalizedPosition, 3);
             Assert.Equal(1, helper.CurrentPanel);
@@ -129,11 +136,7 @@ namespace Game.Tests
             Assert.Equal(new[] { off, on, off }, Sprites(popup.m_Dots));
 
             // A fast flick that stays within page 2 moves on to page 3, and the dots follow.
-            e = new PointerEventData { pressPosition = Vector2.zero, position = new Vector2(-50f, 0f), delta = new Vector2(-50f, 0f) };
-            helper.OnBeginDrag(e);
-            sr.OnBeginDrag(e);
-            sr.OnDrag(e);
-            helper.OnEndDrag(e);
+            PointerEventData e = Drag(helper, sr, new Vector2(-50f, 0f));
             Assert.Equal(new[] { off, off, on }, Sprites(dots));
             sr.OnEndDrag(e);
             Seconds(3f);
@@ -170,12 +173,7 @@ namespace Game.Tests
             sr.content = (RectTransform)content.transform;
             ScrollRectHelper helper = view.AddComponent<ScrollRectHelper>();
             helper.Setup();
-            var e = new PointerEventData { pressPosition = Vector2.zero, position = new Vector2(0f, -300f), delta = new Vector2(0f, -300f) };
-            helper.OnBeginDrag(e);
-            sr.OnBeginDrag(e);
-            sr.OnDrag(e);
-            helper.OnEndDrag(e);
-            sr.OnEndDrag(e);
+            sr.OnEndDrag(Drag(helper, sr, new Vector2(0f, -300f)));
             Seconds(3f);
             Assert.Equal(1, helper.CurrentPanel);
             Assert.Equal(0.5f, sr.verticalNormalizedPosition, 3);
