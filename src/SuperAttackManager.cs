@@ -57,7 +57,7 @@ public class SuperAttackManager : Singleton<SuperAttackManager>
 			if(m_SuperAttackMeterAmount == 0f)
 				return 0f;
 
-			return (float)m_SuperAttackMeterAmount / (float)100f;
+			return m_SuperAttackMeterAmount / 100f;
 		}
 	}
 
