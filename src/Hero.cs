@@ -1016,7 +1016,7 @@ public class Hero : Singleton<Hero>
     		ResetCombo();
     	}
     	
-    	if(m_ComboHandler.m_ComboIndex == (int)Hero.m_MaxCombo)
+    	if(m_ComboHandler.m_ComboIndex == Hero.m_MaxCombo)
 		{
 			int hurtAnimationValue = UnityEngine.Random.Range(0, m_HurtAnimationAmountNeeded);
 			m_Animator.SetFloat("ComboVariation", hurtAnimationValue);
