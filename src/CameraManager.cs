@@ -101,14 +101,14 @@ public class CameraManager : MonoBehaviour
 		mTargetPosition.x = (m_Target.position.x + mTargetCenterOffset.x);
 
 		// Casts 20 units down from the hero, hitting only layers 10 and 12.
-		RaycastHit2D mhitResult = Physics2D.Raycast(Singleton<Hero>.Instance.transform.position, - Vector2.up, 20f, 1 << 10 | 1 << 12);
+		RaycastHit2D mhitResult = Physics2D.Raycast(Singleton<Hero>.Instance.transform.position, - Vector2.up, 20f, 1 << Hero.m_LAYER_PLATFORM | 1 << Hero.m_LAYER_DEATHPIT);
 
 		if (mhitResult.collider != null)
 		{
 			mShadowPoint = mhitResult.point;
 			mShadowNormal = mhitResult.normal;
 
-			if (mhitResult.collider.gameObject.layer == 10)
+			if (mhitResult.collider.gameObject.layer == Hero.m_LAYER_PLATFORM)
 			{
 				// JumpCliff fires once per crossing: on hitting layer 10 after layer 12.
 				if (mOverDeathPit)
@@ -117,7 +117,7 @@ public class CameraManager : MonoBehaviour
 					Singleton<ChallengeManager>.Instance.JumpCliff ();
 				}
 			}
-			else if (mhitResult.collider.gameObject.layer == 12)
+			else if (mhitResult.collider.gameObject.layer == Hero.m_LAYER_DEATHPIT)
 			{
 				if (!mOverDeathPit)
 					mOverDeathPit = true;
