@@ -831,7 +831,7 @@ public class Hero : Singleton<Hero>
         	if(CanThrowArrow())
         	{
 	            Vector3 originToFirePosition = m_BowTransform.TransformPoint(m_BowTransform.localPosition + m_BowOffset);
-	            Vector3 normalizedCastDirection = 
+	            Vector3 worldDragDirection = 
             			Camera.main.ScreenToWorldPoint(InputManager.Instance.m_CurrentDragPosition)
             				- Camera.main.ScreenToWorldPoint(InputManager.Instance.m_StartingDragPosition);
 	            if(InputManager.Instance.IsDragLongerThanThreshold())
@@ -839,7 +839,7 @@ public class Hero : Singleton<Hero>
 		            const int hitLayerMask = 1 << m_LAYER_PLATFORM;
 		            // Only platform colliders (layer 10, mask 1024) stop the aim line. The cast
 		            // length reuses the screen width in pixels as world units.
-		            RaycastHit2D hit = Physics2D.Raycast(originToFirePosition, -normalizedCastDirection, Screen.width, hitLayerMask);
+		            RaycastHit2D hit = Physics2D.Raycast(originToFirePosition, -worldDragDirection, Screen.width, hitLayerMask);
 		            if(hit.collider != null)
 		            {
 	    	        	m_ArrowTrajectory.UpdateLineRenderer(originToFirePosition, hit.point);
@@ -848,7 +848,7 @@ public class Hero : Singleton<Hero>
 	            	{
 	    	        	// Without a platform hit, the line is drawn 20 units along the shot
 	    	        	// direction.
-	    	        	m_ArrowTrajectory.UpdateLineRenderer(originToFirePosition, originToFirePosition - 20f*normalizedCastDirection.normalized);
+	    	        	m_ArrowTrajectory.UpdateLineRenderer(originToFirePosition, originToFirePosition - 20f*worldDragDirection.normalized);
 	            	}
 	            	
 	            	SetupBowHeight();
