@@ -1205,12 +1205,12 @@ public class Hero : Singleton<Hero>
     
     private void OnRunStateUpdate()
     {
-        Vector2 lineCastPosition = new Vector2(_transform.position.x - Hero.GroundDetectionHalfWidth, _transform.position.y - CharacterHeight - Hero.GroundDetectionHalfHeight);
+        Vector2 groundAreaBottomLeft = new Vector2(_transform.position.x - Hero.GroundDetectionHalfWidth, _transform.position.y - CharacterHeight - Hero.GroundDetectionHalfHeight);
         // The overlap box is 0.5 wide and 1.2 tall and centred one CharacterHeight below the
         // pivot. With the hero at (0, 2), it spans x -0.25..0.25 and y 0.4..1.6. No platform
         // collider in it means the hero has left the ground.
-        Vector2 lineCastPosition2 = new Vector2(_transform.position.x + Hero.GroundDetectionHalfWidth, _transform.position.y - CharacterHeight + Hero.GroundDetectionHalfHeight);
-        Collider2D hit = Physics2D.OverlapArea(lineCastPosition, lineCastPosition2, 1 << m_LAYER_PLATFORM);
+        Vector2 groundAreaTopRight = new Vector2(_transform.position.x + Hero.GroundDetectionHalfWidth, _transform.position.y - CharacterHeight + Hero.GroundDetectionHalfHeight);
+        Collider2D hit = Physics2D.OverlapArea(groundAreaBottomLeft, groundAreaTopRight, 1 << m_LAYER_PLATFORM);
 
         if(hit == null)
         {
