@@ -1100,8 +1100,8 @@ public class Hero : Singleton<Hero>
 		
 		m_Animator.SetBool("Idle", false);
 		// Yields 0 or 1.
-		int hurtAnimationValue = UnityEngine.Random.Range(0, 2);
-		m_Animator.SetFloat("ComboVariation", hurtAnimationValue);
+		int roarAnimationValue = UnityEngine.Random.Range(0, 2);
+		m_Animator.SetFloat("ComboVariation", roarAnimationValue);
 		m_Animator.SetTrigger("Roar");
 	}
 	
