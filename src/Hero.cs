@@ -1018,8 +1018,8 @@ public class Hero : Singleton<Hero>
     	
     	if(m_ComboHandler.m_ComboIndex == Hero.m_MaxCombo)
 		{
-			int hurtAnimationValue = UnityEngine.Random.Range(0, m_HurtAnimationAmountNeeded);
-			m_Animator.SetFloat("ComboVariation", hurtAnimationValue);
+			int attackAnimationValue = UnityEngine.Random.Range(0, m_HurtAnimationAmountNeeded);
+			m_Animator.SetFloat("ComboVariation", attackAnimationValue);
 		}
 		else
 	    m_Animator.SetFloat("ComboVariation", 0);
