@@ -1033,19 +1033,19 @@ public class Hero : Singleton<Hero>
         {
             switch(m_ComboHandler.m_ComboIndex)
             {
-                case 1:
+                case (int)HeroAttack.State.punch01:
                     slashFXName = "fxSlashUp";
                     
                     AudioManager.Instance.Play(AudioID_Global.ba_slash01);
                     break;
                 
-                case 2:
+                case (int)HeroAttack.State.punch02:
                     slashFXName = "fxSlashDown";
                     
                     AudioManager.Instance.Play(AudioID_Global.ba_slash02);
                     break;
                                 
-                case 3:
+                case (int)HeroAttack.State.punch03:
                     slashFXName = "fxSlashMid";
                     
                     AudioManager.Instance.Play(AudioID_Global.ba_slash03);
