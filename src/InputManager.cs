@@ -98,9 +98,7 @@ public class InputManager : Singleton<InputManager> {
 
 	void OnTap (PointerEventData i_EventData)
 	{
-		PointerEventData.InputButton i_Button = i_EventData.button;
-		
-		switch (i_Button) 
+		switch (i_EventData.button) 
 		{
 		case PointerEventData.InputButton.Left:
 			{
