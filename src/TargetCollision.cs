@@ -22,8 +22,8 @@ public class TargetCollision : MonoBehaviour {
 		float arrowSpeedX  = arrowSpeed * Mathf.Abs(Mathf.Cos(Mathf.Deg2Rad * directionAngles));
 		// Share of the horizontal gap covered by the arrow against the hero. Arrow speed 18 gives
 		// 18 / (18 + 6) = 0.75.
-		float distX        = arrowSpeedX / (arrowSpeedX + m_HeroSpeed);
-		float lastEnemyPos_X  = transform.position.x - distanceX * distX;
+		float arrowShareX  = arrowSpeedX / (arrowSpeedX + m_HeroSpeed);
+		float lastEnemyPos_X  = transform.position.x - distanceX * arrowShareX;
 	
 		//X = A * T;     A = X / T;     distY = A * SlowMo;    distY = heigh / Time;     heigh = distY * time
 		Vector3 arrowDirection = Quaternion.AngleAxis(transform.localEulerAngles.z, Vector3.up) * Vector3.right;
