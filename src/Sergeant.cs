@@ -98,10 +98,10 @@ public class Sergeant : BaseEnemy
     {
         // && binds tighter than ||, so the combo-step test applies only to Melee hits. Only
         // super, ranged and third-step melee hits get through. Everything else is blocked.
-        if (type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Melee && comboStep > 2)
+        if (type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Melee && comboStep > (int)HeroAttack.State.punch02)
         {
             // This counts for any accepted hit type with a combo step above 2, not only Melee.
-            if (comboStep > 2)
+            if (comboStep > (int)HeroAttack.State.punch02)
             {
                 Singleton<ChallengeManager>.Instance.ShieldedCombo3Killed();
             }
@@ -120,7 +120,7 @@ public class Sergeant : BaseEnemy
                     // combo step 3.
                     if (i_HitPos.y > m_ShieldTransform.position.y)
                     {
-                        comboStep = 3;
+                        comboStep = (int)HeroAttack.State.punch03;
                     }
             }
 

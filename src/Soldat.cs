@@ -50,9 +50,9 @@ public class Soldat : BaseEnemy
     {
         // && binds tighter than ||, so only Melee hits need combo step 3 or higher. Drop, super
         // and ranged hits always pass.
-        if (type == HeroAttackZone.AttackType.Drop || type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Melee && comboStep > 2)
+        if (type == HeroAttackZone.AttackType.Drop || type == HeroAttackZone.AttackType.Super || type == HeroAttackZone.AttackType.Ranged || type == HeroAttackZone.AttackType.Melee && comboStep > (int)HeroAttack.State.punch02)
         {
-            if (comboStep > 2)
+            if (comboStep > (int)HeroAttack.State.punch02)
             {
                 Singleton<ChallengeManager>.Instance.ShieldedCombo3Killed();
             }
@@ -71,7 +71,7 @@ public class Soldat : BaseEnemy
                 // Any ranged hit above the shield becomes combo step 3, whatever the shield state.
                 if (i_HitPos.y > m_ShieldTransform.position.y)
                 {
-                    comboStep = 3;
+                    comboStep = (int)HeroAttack.State.punch03;
                 }
             }
 
