@@ -97,7 +97,7 @@ public class ChestManager : Singleton<ChestManager>
 
         if (randomValue <= m_CurrentChanceToGenerateAChess)
         {
-            GenerateChess(platform);
+            GenerateChest(platform);
 
             m_CurrentChanceToGenerateAChess = m_MinChanceToGenerateChest;
         }
@@ -166,7 +166,7 @@ public class ChestManager : Singleton<ChestManager>
     /// <summary>
     /// When the pool returns null no chest is placed, but the caller has already reset the chance.
     /// </summary>
-    private void GenerateChess(Platform platform)
+    private void GenerateChest(Platform platform)
     {
         Chest.ChestInfo _info = new Chest.ChestInfo();
         _info.m_Type = GetRandomType();
