@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ChestManager : Singleton<ChestManager> 
 {
-    private float m_CurrentChanceToGenerateAChess = 0;
+    private float m_CurrentChanceToGenerateAChest = 0;
 
     [Header("Coin Info")]
     [SerializeField]
@@ -64,7 +64,7 @@ public class ChestManager : Singleton<ChestManager>
 	// Use this for initialization
 	void Start () 
     {
-        m_CurrentChanceToGenerateAChess = m_MinChanceToGenerateChest;
+        m_CurrentChanceToGenerateAChest = m_MinChanceToGenerateChest;
 	}
 
     public int GetRandomAmount(Chest.RewardType type)
@@ -95,19 +95,19 @@ public class ChestManager : Singleton<ChestManager>
         // values.
         int randomValue = Random.Range(0, 100);
 
-        if (randomValue <= m_CurrentChanceToGenerateAChess)
+        if (randomValue <= m_CurrentChanceToGenerateAChest)
         {
             GenerateChest(platform);
 
-            m_CurrentChanceToGenerateAChess = m_MinChanceToGenerateChest;
+            m_CurrentChanceToGenerateAChest = m_MinChanceToGenerateChest;
         }
         else
         {
-            m_CurrentChanceToGenerateAChess += m_ChanceIncreasePerPlatform;
+            m_CurrentChanceToGenerateAChest += m_ChanceIncreasePerPlatform;
         }
 
         // Keeps the chance inside the min and max range even when the increment overshoots.
-        m_CurrentChanceToGenerateAChess = Mathf.Clamp(m_CurrentChanceToGenerateAChess, m_MinChanceToGenerateChest, m_MaxChanceToGenerateChest);
+        m_CurrentChanceToGenerateAChest = Mathf.Clamp(m_CurrentChanceToGenerateAChest, m_MinChanceToGenerateChest, m_MaxChanceToGenerateChest);
     }
 
     /// <summary>

@@ -14,9 +14,9 @@ namespace Game.Tests.Play
 			int placed = 0;
 			for (int i = 0; i < 20; i++)
 			{
-				float before = (float)Get(ChestManager.Instance, "m_CurrentChanceToGenerateAChess");
+				float before = (float)Get(ChestManager.Instance, "m_CurrentChanceToGenerateAChest");
 				global::Platform piece = PoolManager.Instance.GetObjectForType("Platform_01", false).GetComponent<global::Platform>();
-				float after = (float)Get(ChestManager.Instance, "m_CurrentChanceToGenerateAChess");
+				float after = (float)Get(ChestManager.Instance, "m_CurrentChanceToGenerateAChest");
 				if (piece.DoesPlatformContainChest())
 				{
 					placed++;
