@@ -113,7 +113,7 @@ public class GroundManager : MonoBehaviour
 
                         // -1 means no tutorial step is pending. Enemies stay off while tutorial
                         // pieces are being spawned.
-                        if (mMainLevel && lPlatformIndex!=-1)
+                        if (mMainLevel && lPlatformIndex!=TutorialManager.INVALID_ID)
                         {
                             m_ActiveTutorial = true;
                             Singleton<EnemyManager>.Instance.IsActive = false;
