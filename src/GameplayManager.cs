@@ -283,7 +283,7 @@ public class GameplayManager : MonoBehaviour
 
                 if (hit.collider != null)
                 {
-                    if (hit.collider.gameObject.layer == 10)
+                    if (hit.collider.gameObject.layer == Hero.m_LAYER_PLATFORM)
                     {
                         if (i == 1)
                         {
@@ -291,7 +291,7 @@ public class GameplayManager : MonoBehaviour
                             mSpawnPosition.y = hit.point.y;
                         }
                     }
-                    else if (hit.collider.gameObject.layer == 12)
+                    else if (hit.collider.gameObject.layer == Hero.m_LAYER_DEATHPIT)
                     {
                         find = false;
                     }
