@@ -279,7 +279,7 @@ public class GameplayManager : MonoBehaviour
                 // and 15.
                 rayPos.x += (mCurrentBuffer + i) * mSpawnOffset;
                 RaycastHit2D hit;
-                hit = Physics2D.Raycast(rayPos, -Vector2.up, mRayDist, 5120);
+                hit = Physics2D.Raycast(rayPos, -Vector2.up, mRayDist, (1 << Hero.m_LAYER_PLATFORM) | (1 << Hero.m_LAYER_DEATHPIT));
 
                 if (hit.collider != null)
                 {
