@@ -83,16 +83,16 @@ public class GroundManager : MonoBehaviour
             // Example: target x=100 and piece end 40+20=60, so 40 > 32 and the piece is recycled.
             if ((m_Target.position.x - (m_PlatformList[0]._transform.position.x + m_PlatformList[0].EndPoint.x)) > mDistanceSpawn) {
 
-                GameObject lightweightPlatform = m_PlatformList[0].gameObject;
+                GameObject oldestPlatform = m_PlatformList[0].gameObject;
                 m_PlatformList.Remove(m_PlatformList[0]);
 
-                if (m_FirstPlatform != null && lightweightPlatform.GetInstanceID() == m_FirstPlatform.gameObject.GetInstanceID())
+                if (m_FirstPlatform != null && oldestPlatform.GetInstanceID() == m_FirstPlatform.gameObject.GetInstanceID())
                 {
-                    Destroy(lightweightPlatform);
+                    Destroy(oldestPlatform);
                 }
                 else
                 {
-                    Singleton<PoolManager>.Instance.PoolObject(lightweightPlatform);
+                    Singleton<PoolManager>.Instance.PoolObject(oldestPlatform);
                 }
 
                 // Block counting and difficulty progression only happen in the main level.
