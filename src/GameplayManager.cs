@@ -279,11 +279,11 @@ public class GameplayManager : MonoBehaviour
                 // and 15.
                 rayPos.x += (mCurrentBuffer + i) * mSpawnOffset;
                 RaycastHit2D hit;
-                hit = Physics2D.Raycast(rayPos, -Vector2.up, mRayDist, 5120);
+                hit = Physics2D.Raycast(rayPos, -Vector2.up, mRayDist, (1 << Hero.m_LAYER_PLATFORM) | (1 << Hero.m_LAYER_DEATHPIT));
 
                 if (hit.collider != null)
                 {
-                    if (hit.collider.gameObject.layer == 10)
+                    if (hit.collider.gameObject.layer == Hero.m_LAYER_PLATFORM)
                     {
                         if (i == 1)
                         {
@@ -291,7 +291,7 @@ public class GameplayManager : MonoBehaviour
                             mSpawnPosition.y = hit.point.y;
                         }
                     }
-                    else if (hit.collider.gameObject.layer == 12)
+                    else if (hit.collider.gameObject.layer == Hero.m_LAYER_DEATHPIT)
                     {
                         find = false;
                     }
