@@ -38,13 +38,11 @@ public class ChallengePopup : Window {
 		{
 			int amount = ChallengeManager.Instance.CurrentChallengeAmount;
 			int current = ChallengeManager.Instance.CurrentCompletion ();
-			int added = (int)ChallengeManager.Instance.m_ChallengeAddedAmount;
+			int added = ChallengeManager.Instance.m_ChallengeAddedAmount;
 
 			// Progress is counted from the m_ChallengeAddedAmount baseline. For example, amount
 			// 50, added 20 and current 35 give 15/30 = 0.5.
-			float f1 = (float)(current - added);
-			float f2 = (float)(amount - added);
-			p = f1/f2;
+			p = (float)(current - added) / (amount - added);
 
 			currentTotal = current - added;
 			totalNeeded = amount - added;
@@ -53,9 +51,9 @@ public class ChallengePopup : Window {
 		{
 			GameObject go = null;
 			// The three comparisons cover every i, so go is always assigned.
-			if( i < completePanels ) go = Instantiate( mPanel_Done ) as GameObject;
-			else if( i == completePanels ) go = Instantiate( mPanel_Current ) as GameObject;
-			else if( i > completePanels ) go = Instantiate( mPanel_Lock ) as GameObject;
+			if( i < completePanels ) go = Instantiate( mPanel_Done );
+			else if( i == completePanels ) go = Instantiate( mPanel_Current );
+			else if( i > completePanels ) go = Instantiate( mPanel_Lock );
 
 			go.transform.SetParent( mGrid.transform );
 			// SetParent keeps world position and scale by default, so the local values are reset
