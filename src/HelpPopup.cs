@@ -47,7 +47,7 @@ public class HelpPopup : Window
 	{
 		foreach( HelpInfo info in m_Infos )
 		{
-			GameObject panel = Instantiate( m_Panel ) as GameObject;
+			GameObject panel = Instantiate( m_Panel );
 			RectTransform panelRT = panel.GetComponent<RectTransform>();
 			panelRT.SetParent( m_ParentPanels );
 			// The scale is reset because SetParent keeps world scale by default.

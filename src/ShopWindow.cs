@@ -23,7 +23,7 @@ public class ShopWindow : Window
 		int count = System.Enum.GetValues(typeof(ShopManager.ShopItemType)).Length;
 		for (int i = 0; i < count; i++)
 		{
-			GameObject go = (GameObject)Instantiate(m_ItemPanelPrefab);
+			GameObject go = Instantiate(m_ItemPanelPrefab);
 			go.transform.SetParent(m_ItemsParent != null ? m_ItemsParent : transform, false);
 			ShopItemPanel panel = go.GetComponent<ShopItemPanel>();
 			panel.initPanel(i, this, m_ShowConfirmDescription);

@@ -46,7 +46,7 @@ namespace DaltaZo
 				Console.WriteLine( "WindowsManager: no prefab for window " + i_Id );
 				return;
 			}
-			GameObject go = (GameObject)Instantiate( entry.m_Prefab );
+			GameObject go = Instantiate( entry.m_Prefab );
 			go.transform.SetParent( GetCanvas( i_Layer, i_DisplayIndex ), false );
 			Window window = go.GetComponent<Window>();
 			window.m_ID = i_Id;
