@@ -38,7 +38,7 @@ public class MessagePopup : Window {
 
 	public void OnClick_Resume()
 	{
-		m_SM.SetState( 3 );
+		m_SM.SetState( STATE_FADE_OUT );
 	}
 
     public void SetInfoPopup(string _Title, string _message)
