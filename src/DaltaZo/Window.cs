@@ -105,7 +105,7 @@ namespace DaltaZo
 		}
 
 		/// <summary>
-		/// Called when the fade out starts; the stand-in has nothing to hide.
+		/// Called when the fade out starts.
 		/// </summary>
 		public virtual void FadeOut()
 		{
