@@ -125,7 +125,7 @@ public class ShopItemPanel : MonoBehaviour {
 
         m_LabelDescription.text = LocalizationManager.Instance.GetString("id_PowerUps_" + mIndex + "_Description");
 
-        m_Icons.sprite = m_IconsSprite[(int) (mIndex)];
+        m_Icons.sprite = m_IconsSprite[mIndex];
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ public class ShopItemPanel : MonoBehaviour {
             bLock = true;
             _state = PanelState.active;
         }
-        else if ((int) _state == (int) PanelState.active)
+        else if (_state == PanelState.active)
         {
             bLock = false;
         }
