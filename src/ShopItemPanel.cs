@@ -186,8 +186,7 @@ public class ShopItemPanel : MonoBehaviour {
         // Without a flip the rotation is reset to 0 and the state is entered at once.
         if (bFlip == false)
         {
-            Vector3 v3 = new Vector3(0, 0, 0);
-            _transform.localEulerAngles = v3;
+            _transform.localEulerAngles = new Vector3(0, 0, 0);
 
             m_StateMachine.SetState((int)_state);
         }
@@ -230,8 +229,7 @@ public class ShopItemPanel : MonoBehaviour {
         if (_percent < 0)
             _percent = 0;
 
-        Vector3 v3 = new Vector3(0, _percent * 90f, 0);
-        _transform.localEulerAngles = v3;
+        _transform.localEulerAngles = new Vector3(0, _percent * 90f, 0);
 
         if (mTimerDone > mTimer_FlipShow)
             m_StateMachine.SetState((int)mStateToFlip);
@@ -245,8 +243,7 @@ public class ShopItemPanel : MonoBehaviour {
         if (_percent > 1f)
             _percent = 1f;
 
-        Vector3 v3 = new Vector3(0, _percent * 90f, 0);
-        _transform.localEulerAngles = v3;
+        _transform.localEulerAngles = new Vector3(0, _percent * 90f, 0);
 
         // The target look is applied while the card is edge-on at 90 degrees. Its enter callback
         // runs again when FlipShow ends and the machine enters it.
