@@ -88,8 +88,7 @@ public class ChallengeCompletePopup : Window {
 		// gives 45°. At 90° the icon is edge-on, so the sprite swap that follows is not seen.
 		float value = mTimerDone/mTimer_FlipHide;
 		if( value > 1f )value = 1f;
-		Vector3 eu = new Vector3(0, value * 90, 0);
-		m_Icon.transform.localEulerAngles = eu;
+		m_Icon.transform.localEulerAngles = new Vector3(0, value * 90, 0);
 
 		if( mTimerDone > mTimer_FlipHide ) 
 		{
@@ -109,8 +108,7 @@ public class ChallengeCompletePopup : Window {
 		// This ratio turns the icon back from 90° to 0°, clamped at 0.
 		float value = 1f - (mTimerDone/mTimer_FlipHide);
 		if( value < 0f )value = 0f;
-		Vector3 eu = new Vector3(0, value * 90, 0);
-		m_Icon.transform.localEulerAngles = eu;
+		m_Icon.transform.localEulerAngles = new Vector3(0, value * 90, 0);
 		
 		if( mTimerDone > mTimer_FlipShow ) 
 		{
