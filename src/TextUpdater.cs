@@ -21,7 +21,7 @@ public class TextUpdater : MonoBehaviour
 	DateTime		m_StartingTime;
 	double 			m_RequiredTime;
 	double			m_ATanValue;
-    double          m_ATanValue2;
+    double          m_ATanAtRequiredTime;
 
     
     // Minimum animation time.
@@ -75,9 +75,9 @@ public class TextUpdater : MonoBehaviour
 			// Uses wall-clock time, so the counter keeps its pace under a changed Time.timeScale.
 			double ElapsedTime = (float)((DateTime.Now - m_StartingTime ).TotalMilliseconds / 1000.0);
 				
-			// Arctangent easing, fast first then slowing. Dividing by m_ATanValue2 makes the value
+			// Arctangent easing, fast first then slowing. Dividing by m_ATanAtRequiredTime makes the value
 			// reach the full gain at m_RequiredTime.
-			m_CurrentValue = (ulong)((GrowingValue * (float)m_Gain * Mathf.Atan((float)(ElapsedTime * m_ATanValue))) / m_ATanValue2 + m_StartingValue);
+			m_CurrentValue = (ulong)((GrowingValue * (float)m_Gain * Mathf.Atan((float)(ElapsedTime * m_ATanValue))) / m_ATanAtRequiredTime + m_StartingValue);
 			
 			// Snaps to the exact target once the time is up.
 			if(ElapsedTime >= m_RequiredTime)
@@ -123,7 +123,7 @@ public class TextUpdater : MonoBehaviour
 
 		// Steepness is 2 raised to the digit count, capped at 64. A change of 1000 gives 2^3 = 8.
 		m_ATanValue = Mathf.Pow(m_EquationPower,Mathf.Min(m_EquationExponent,Mathf.Log10((float)(Absolut)))) ;
-		m_ATanValue2 = Mathf.Atan((float)(m_RequiredTime * m_ATanValue));
+		m_ATanAtRequiredTime = Mathf.Atan((float)(m_RequiredTime * m_ATanValue));
 
         if ( m_GotoValue > m_CurrentValue )
         {
