@@ -265,7 +265,7 @@ public class PausePopup : Window {
             {
                 //revive player at max health
                 ProgressionManager.Instance.DoRevive();
-                ProgressionManager.Instance.QuitCount = 3;
+                ProgressionManager.Instance.QuitCount = ProgressionManager.QUIT_COUNT;
 
                 // These handlers are assigned, not added, so the latest quit or restart flow
                 // replaces any earlier one.
@@ -358,7 +358,7 @@ public class PausePopup : Window {
             {
                 //revive player at max health
                 ProgressionManager.Instance.DoRevive();
-                ProgressionManager.Instance.RestartCount = 5;
+                ProgressionManager.Instance.RestartCount = ProgressionManager.RESTART_COUNT;
 
                 AdColony.OnVideoStarted = OnVideoStarted;
                 AdColony.OnVideoFinished = OnRestartVideoFinished;
