@@ -56,7 +56,7 @@ public class PoolManager : Singleton<PoolManager>
 
 	GameObject Make(PoolInfo i_Pool)
 	{
-		GameObject go = (GameObject)Instantiate( i_Pool.m_Prefab );
+		GameObject go = Instantiate( i_Pool.m_Prefab );
 		m_PoolOf[go] = i_Pool.m_Name;
 		return go;
 	}

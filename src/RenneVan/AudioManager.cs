@@ -486,7 +486,7 @@ public class AudioManager : Singleton<AudioManager>
         {
             for (int i = 0; i < m_GameplayAudioPool.Length; i++)
             {
-                var go = (GameObject)Instantiate(m_GameplayAudioPool[i]);
+                var go = Instantiate(m_GameplayAudioPool[i]);
                 // Parented under m_AudioPool so that UnloadGameplayAudioPool can remove the
                 // objects by destroying that object's children.
                 go.transform.SetParent(m_AudioPool.transform);
