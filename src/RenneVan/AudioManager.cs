@@ -418,11 +418,11 @@ public class AudioManager : Singleton<AudioManager>
     {
     }
 
-    private void MuteHandler(AudioHandler i_Handler, bool i_Enable)
+    private void MuteHandler(AudioHandler i_Handler, bool i_Mute)
     {
         foreach (KeyValuePair<AudioID_Global, AudioEventBase> pair in i_Handler.m_controller.m_AudioEvents)
         {
-            pair.Value.Mute(i_Enable);
+            pair.Value.Mute(i_Mute);
         }
     }
 
