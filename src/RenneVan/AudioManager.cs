@@ -418,11 +418,11 @@ public class AudioManager : Singleton<AudioManager>
     {
     }
 
-    private void MuteHandler(AudioHandler i_Handler, bool i_Enable)
+    private void MuteHandler(AudioHandler i_Handler, bool i_Mute)
     {
         foreach (KeyValuePair<AudioID_Global, AudioEventBase> pair in i_Handler.m_controller.m_AudioEvents)
         {
-            pair.Value.Mute(i_Enable);
+            pair.Value.Mute(i_Mute);
         }
     }
 
@@ -486,7 +486,7 @@ public class AudioManager : Singleton<AudioManager>
         {
             for (int i = 0; i < m_GameplayAudioPool.Length; i++)
             {
-                var go = (GameObject)Instantiate(m_GameplayAudioPool[i]);
+                var go = Instantiate(m_GameplayAudioPool[i]);
                 // Parented under m_AudioPool so that UnloadGameplayAudioPool can remove the
                 // objects by destroying that object's children.
                 go.transform.SetParent(m_AudioPool.transform);
