@@ -57,7 +57,7 @@ public class FXPool : MonoBehaviour
 
     public void OnPoolObject()
     {
-        if ((bool)GameplayManager.Instance)
+        if (GameplayManager.Instance)
         {
             GameplayManager.Instance.RemoveCallback(Rollback);
         }
