@@ -34,7 +34,7 @@ public static class LauncherScene
 	{
 		Register();
 		Application.LoadLevelAsync(Name);
-		EngineHost.Step(1f / 60f);
+		EngineHost.Step(Host.Frame);
 	}
 
 	// ---- prefabs
