@@ -236,7 +236,7 @@ namespace Game.Tests.Progress
 			GameObject flat;
 			using (EngineHost.BuildingPrefab())
 			{
-				flat = (GameObject)UnityEngine.Object.Instantiate(GameplayScene.Pools["Platform_01"]);
+				flat = UnityEngine.Object.Instantiate(GameplayScene.Pools["Platform_01"]);
 				flat.name = "Platform_Cheat";
 			}
 			PoolManager.Instance.m_Pools.Add(new PoolManager.PoolInfo { m_Name = "Platform_Cheat", m_Prefab = flat, m_Count = 4 });
