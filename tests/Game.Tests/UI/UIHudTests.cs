@@ -21,8 +21,7 @@ namespace Game.Tests
             using (EngineHost.BuildingPrefab())
             {
                 prefab = new GameObject("ChestReward", typeof(RectTransform));
-                ChestReward r = prefab.AddComponent<ChestReward>();
-                GameplayScene.Set(r, "m_Icon", UIMenuTests.Child(prefab, "Icon").AddComponent<Image>());
+                GameplayScene.Set(prefab.AddComponent<ChestReward>(), "m_Icon", UIMenuTests.Child(prefab, "Icon").AddComponent<Image>());
             }
             PoolManager pools = PoolManager.Instance;
             pools.m_Pools.Add(new PoolManager.PoolInfo { m_Name = "ChestReward", m_Prefab = prefab, m_Count = 1 });
